@@ -1,0 +1,248 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Threading.Tasks;
+using Declaration2025.Services;
+using CheckBox = Avalonia.Controls.CheckBox;
+using Window = Avalonia.Controls.Window;
+
+namespace Declaration2025.Views;
+
+public partial class MainWindow : Window
+{
+    public string PreviousTab = "ConditionTab";
+    private readonly IWindowService _windowService;
+
+    public object Sender;
+    public SelectionChangedEventArgs E;
+
+    public List<CheckBox> CheckBoxes = [];
+    public bool FindErr = false;
+
+    public bool Close_Accepted = false;
+
+    internal Grid ParentContainer;
+    internal TabControl MenuTab;
+    internal TabItem ConditionTab;
+    internal TabItem PersonInfoTab;
+    internal TabItem TabItem_Income;
+    internal TabItem TabItem_IncomeOut;
+    internal TabItem TabItem_Enterprices;
+    internal TabItem TabItem_PayOut;
+    internal TabItem TabItem_Construction;
+    internal TabItem TabItem_Social;
+    internal TabItem TabItem_Standart;
+    internal TabItem TabItem_Invest;
+    internal TabItem TabItem_LongTerm;
+    internal TabItem TabItem_cb;
+    internal TabItem TabItem_ReturnPayment;
+    internal TabItem TabItem_XML;
+
+    public MainWindow()
+    {
+    }
+    /// <summary>
+    /// Tabs are built in code and added in this order, which is the order shown to the user.
+    /// </summary>
+    public MainWindow(IWindowService windowService)
+    {
+        _windowService = windowService;
+        InitializeComponent();
+    }
+
+    private void InitializeComponent()
+    {
+        ConditionTab = new TabItem { Name = "ConditionTab" };
+        PersonInfoTab = new TabItem { Name = "PersonInfoTab" };
+        TabItem_Income = new TabItem { Name = "TabItem_Income" };
+        TabItem_IncomeOut = new TabItem { Name = "TabItem_IncomeOut" };
+        TabItem_Enterprices = new TabItem { Name = "TabItem_Enterprices" };
+        TabItem_PayOut = new TabItem { Name = "TabItem_PayOut" };
+        TabItem_Construction = new TabItem { Name = "TabItem_Construction" };
+        TabItem_Social = new TabItem { Name = "TabItem_Social" };
+        TabItem_Standart = new TabItem { Name = "TabItem_Standart" };
+        TabItem_Invest = new TabItem { Name = "TabItem_Invest" };
+        TabItem_LongTerm = new TabItem { Name = "TabItem_LongTerm" };
+        TabItem_cb = new TabItem { Name = "TabItem_cb" };
+        TabItem_ReturnPayment = new TabItem { Name = "TabItem_ReturnPayment" };
+        TabItem_XML = new TabItem { Name = "TabItem_XML" };
+
+        MenuTab = new TabControl { Name = "MenuTab" };
+        MenuTab.Items.Add(ConditionTab);
+        MenuTab.Items.Add(PersonInfoTab);
+        MenuTab.Items.Add(TabItem_Income);
+        MenuTab.Items.Add(TabItem_IncomeOut);
+        MenuTab.Items.Add(TabItem_Enterprices);
+        MenuTab.Items.Add(TabItem_PayOut);
+        MenuTab.Items.Add(TabItem_Construction);
+        MenuTab.Items.Add(TabItem_Social);
+        MenuTab.Items.Add(TabItem_Standart);
+        MenuTab.Items.Add(TabItem_Invest);
+        MenuTab.Items.Add(TabItem_LongTerm);
+        MenuTab.Items.Add(TabItem_cb);
+        MenuTab.Items.Add(TabItem_ReturnPayment);
+        MenuTab.Items.Add(TabItem_XML);
+        MenuTab.SelectionChanged += TabControl_SelectionChanged;
+
+        ParentContainer = new Grid { Name = "ParentContainer" };
+        ParentContainer.Children.Add(MenuTab);
+
+        Content = ParentContainer;
+        Closing += Window_Closing;
+    }
+
+    /// <summary>
+    /// Only CheckBox, RadioButton and TabItem are handled; null or any other type is ignored.
+    /// </summary>
+    public void Enable(object item)
+    {
+        if (item != null && item is CheckBox checkBox) checkBox.IsEnabled = true;
+        else if (item != null && item is RadioButton radioButton) radioButton.IsEnabled = true;
+        else if (item != null && item is TabItem tabItem) tabItem.IsEnabled = true;
+    }
+    public void NoEnable(object item)
+    {
+        if (item != null && item is CheckBox checkBox) checkBox.IsEnabled = false;
+        else if (item != null && item is RadioButton radioButton) radioButton.IsEnabled = false;
+        else if (item != null && item is TabItem tabItem) tabItem.IsEnabled = false;
+    }
+
+    private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+       // Only the first selection change is kept; later changes are ignored until Sender is reset
+       // to null elsewhere.
+       if (Sender is null)
+        {
+            Sender = sender;
+            E = e;
+        }
+    }
+
+    /// <summary>
+    /// Both warnings are shown one after another, each awaited modally, and only when the message
+    /// is not blank. The result is always true; warnings never block the caller.
+    /// </summary>
+    public async Task<bool> ShowWarning()
+    {
+        string message = _windowService.GetIncomeTabViewModel().ShowWarning();
+        if (!string.IsNullOrWhiteSpace(message))
+        {
+            var dialog = new ValidateDialogWindow()
+            {
+                ValidationMessage = message,
+                IsWarning = true
+            };
+
+            // The owner comes from the window service, not this, so the dialog attaches to
+            // whatever that service returns as the main window.
+            await dialog.ShowDialog((Window)_windowService.GetMainWindow());
+        }
+        message = _windowService.GetConstructionDeductionsTabViewModel().ShowWarning();
+        if (!string.IsNullOrWhiteSpace(message))
+        {
+            var dialog = new ValidateDialogWindow()
+            {
+                ValidationMessage = message,
+                IsWarning = true
+            };
+
+            await dialog.ShowDialog((Window)_windowService.GetMainWindow());
+        }
+        
+        return true;
+    }
+
+    /// <summary>
+    /// Tabs are checked in a fixed order and the first failure stops the run, so at most one tab's
+    /// errors are handled per call. Returns true when an error was found.
+    /// </summary>
+    public async Task<bool> FullValidating(object sender, SelectionChangedEventArgs e)
+    {
+        // Reset so a result from an earlier run cannot leak in.
+        FindErr = false;
+
+
+        FindErr = await _windowService.GetConditionTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetPersonInfoTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetIncomeTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetIncomeOutTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetBusinessTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetConstructionDeductionsTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetSocialDeductionsTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetStandartDeductionsTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetInvestDeductionsTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetCBDeductionsTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetLongTermDeductionsTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        FindErr = await _windowService.GetBankTabViewModel().ValidateAndHandle(sender, e);
+        if (FindErr) return FindErr;
+
+        return FindErr;
+    }
+
+    /// <summary>
+    /// Closing is cancelled before the dialog because the handler is async: after the first await
+    /// the close has already gone ahead or not, so the flag must be set synchronously.
+    /// </summary>
+    private async void Window_Closing(object sender, WindowClosingEventArgs e)
+    {
+        // Close_Accepted is set just before calling Close() again, so the second Closing passes
+        // straight through instead of asking once more.
+        if (!Close_Accepted)
+        {
+            e.Cancel = true;
+            var dialog = new ValidateDialogWindow
+            {
+                ValidationMessage = "Хотите сохранить данные перед выходом?",
+                Title = "Предупреждение"
+            };
+
+            dialog.SP_Validate.IsVisible = false;
+            dialog.SP_Message.IsVisible = true;
+            // Result is read from the dialog's own property, not from the returned value.
+            await dialog.ShowDialog<bool?>(this);
+            switch (dialog.Result)
+            {
+                case ValidateDialogWindow.ResultEnum.Yes:
+                    // Saving is awaited before Close(), so the window stays open until the file is
+                    // written; if SaveFileAsync throws, Close_Accepted stays false and the window
+                    // stays open.
+                    await _windowService.GetMainWindowViewModel().SaveFileAsync();
+                    Close_Accepted = true;
+                    Close();
+                    break;
+                case ValidateDialogWindow.ResultEnum.No:
+                    Close_Accepted = true;
+                    Close();
+                    break;
+                case ValidateDialogWindow.ResultEnum.Cancel:
+                    e.Cancel = true;
+                    return;
+            }
+        }
+    }
+}
