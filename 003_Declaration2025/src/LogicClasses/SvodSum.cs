@@ -270,7 +270,7 @@ namespace LogicClasses
             // ones through this object (svodSumI.Ub_6 feeds svodSumJ, svodSumJ.Ogr_to_Pril4 feeds
             // svodSumPril4, Group01_007.N4 feeds svodSumPril3_Dop), and the deduction balances
             // must be set before the groups consume them.
-            if (decl.DeclType == TypeDeclEnum.Rez )
+            if (decl.DeclType == TypeDeclEnum.Simple )
             {
                 svodSumPril1.MakeList(decl.SourseInfoList, true);
                 svodSumPril1_Dop.FormSvodSum(decl.SourseInfoList);
