@@ -1,7 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Threading;
 using Declaration2025.Views;
-using Iloview_NDFL25;
 using InputClasses;
 using LogicClasses;
 using System.Net.Http.Json;
@@ -9,7 +8,6 @@ using DynamicData;
 using Avalonia.Platform.Storage;
 using Avalonia.Controls.ApplicationLifetimes;
 using System.Diagnostics;
-using MsBox.Avalonia.Dto;
 using MsBox.Avalonia;
 using System.Runtime.InteropServices.JavaScript;
 using System.Net.NetworkInformation;
@@ -20,7 +18,6 @@ using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Metadata;
-using MsBox.Avalonia.Base;
 using MsBox.Avalonia.Enums;
 using Newtonsoft.Json;
 using ReactiveUI;
@@ -600,7 +597,7 @@ namespace Declaration2025.ViewModels
             menu.SelectedIndex = 0;
             // Each type enables its own set of tabs and conditions. TabItem_IncomeOut is disabled
             // in all three branches.
-            if (value == TypeDeclEnum.Rez)
+            if (value == TypeDeclEnum.Simple)
             {
                 var _t1 = mw.FindControl<TabItem>("TabItem_IncomeOut");
                 _t1.IsEnabled = false;

@@ -33,11 +33,6 @@ namespace Declaration2025.Views
         private TabItem TabItem_ReturnPayment;
         private TabItem TabItem_XML;
 
-        public MainWindow()
-        {
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
             MinWidth = 1300;
@@ -102,13 +97,13 @@ namespace Declaration2025.Views
             Grid.SetRow(toolBar, 1);
             Grid.SetColumnSpan(toolBar, 2);
             toolBar.Children.Add(CreateToolButton("CreateCommand", "Icon File (1).png", 30, "Создать"));
-            toolBar.Children.Add(CreateToolButton("OpenCommand", "Frame 25.png", 40, "Открыть"));
-            toolBar.Children.Add(CreateToolButton("SaveCommand", "Frame 125.png", 40, "Сохранить"));
-            toolBar.Children.Add(CreateToolButton("PreviewCommand", "Icon File (2).png", 40, "Просмотр"));
-            toolBar.Children.Add(CreateToolButton("PrintCommand", "Frame 126.png", 40, "Печать"));
-            toolBar.Children.Add(CreateToolButton("FileXmlCommand", "Frame 27.png", 40, "Файл xml"));
-            toolBar.Children.Add(CreateToolButton("HelpCommand", "Help.png", 40, "Справка"));
-            toolBar.Children.Add(CreateToolButton("ContactsCommand", "About.png", 40, "Контакты"));
+            toolBar.Children.Add(CreateToolButton("OpenDialogLoadDeclaration", "Frame 25.png", 40, "Открыть"));
+            toolBar.Children.Add(CreateToolButton("OpenDialogSaveDeclaration", "Frame 125.png", 40, "Сохранить"));
+            toolBar.Children.Add(CreateToolButton("ButtonCommand", "Icon File (2).png", 40, "Просмотр"));
+            toolBar.Children.Add(CreateToolButton("OpenPrintForm", "Frame 126.png", 40, "Печать"));
+            toolBar.Children.Add(CreateToolButton("MakeXML", "Frame 27.png", 40, "Файл xml"));
+            toolBar.Children.Add(CreateToolButton("OpenHelpForm", "Help.png", 40, "Справка"));
+            toolBar.Children.Add(CreateToolButton("About", "About.png", 40, "Контакты"));
             ParentContainer.Children.Add(toolBar);
 
             // Основные вкладки
@@ -122,7 +117,7 @@ namespace Declaration2025.Views
             ConditionTab.Focusable = true;
             ConditionTab.IsEnabled = true;
 
-            PersonInfoTab = CreateTabItem("PersonInfoTab", "Сведения о декларанте", new global::Declaration2025.Views.PersonInfoTab(), "PersonInfoTabViewModel");
+            PersonInfoTab = CreateTabItem("PersonInfoTab", "Сведения о декларанте", new global::Declaration2025.PersonInfoTab(), "PersonInfoTabViewModel");
 
             TabItem_Income = CreateTabItem("TabItem_Income", "Доходы, полученные в РФ", new IncomeTab(), "IncomeTabViewModel");
             TabItem_Income.IsEnabled = true;
@@ -145,6 +140,13 @@ namespace Declaration2025.Views
             TabItem_Invest = CreateTabItem("TabItem_Invest", null, new InvestDeductionsTabView(), "InvestDeductionsTabViewModel");
             TabItem_LongTerm = CreateTabItem("TabItem_LongTerm", null, new LongTermDeductionsTabView(), "LongTermDeductionsTabViewModel");
             TabItem_cb = CreateTabItem("TabItem_cb", null, new CBDeductionsTabView(), "CBDeductionsTabViewModel");
+            // Sub-tab headers: the cards of MainWindow.cs, plain text where it has none.
+            TabItem_Construction.Header = CreatePropertyDeductionHeader();
+            TabItem_Social.Header = CreateSocialDeductionHeader();
+            TabItem_Standart.Header = CreateStandardDeductionHeader();
+            TabItem_Invest.Header = CreateInvestmentDeductionHeader();
+            TabItem_LongTerm.Header = "Долгосрочные сбережения";
+            TabItem_cb.Header = "Убытки по ЦБ";
             deductionsTab.Items.Add(TabItem_Construction);
             deductionsTab.Items.Add(TabItem_Social);
             deductionsTab.Items.Add(TabItem_Standart);
@@ -157,7 +159,7 @@ namespace Declaration2025.Views
             TabItem_ReturnPayment = CreateTabItem("TabItem_ReturnPayment", "Возврат налога", new BankTabView(), "BankTabViewModel");
             TabItem_ReturnPayment.IsEnabled = false;
 
-            TabItem_XML = CreateTabItem("TabItem_XML", "Подготовка справок в XML", new XmlTab(), "XmlTabViewModel");
+            TabItem_XML = CreateTabItem("TabItem_XML", "Подготовка справок в XML", new XmlTab(), "XmlTabModel");
             TabItem_XML.IsEnabled = false;
 
             MenuTab.Items.Add(ConditionTab);
@@ -229,7 +231,5 @@ namespace Declaration2025.Views
                 tab.Header = header;
             return tab;
         }
-
-        private void TabControl_SelectionChanged(object? sender, SelectionChangedEventArgs e) { }
     }
 }

@@ -24,26 +24,6 @@ public partial class MainWindow : Window
 
     public bool Close_Accepted = false;
 
-    internal Grid ParentContainer;
-    internal TabControl MenuTab;
-    internal TabItem ConditionTab;
-    internal TabItem PersonInfoTab;
-    internal TabItem TabItem_Income;
-    internal TabItem TabItem_IncomeOut;
-    internal TabItem TabItem_Enterprices;
-    internal TabItem TabItem_PayOut;
-    internal TabItem TabItem_Construction;
-    internal TabItem TabItem_Social;
-    internal TabItem TabItem_Standart;
-    internal TabItem TabItem_Invest;
-    internal TabItem TabItem_LongTerm;
-    internal TabItem TabItem_cb;
-    internal TabItem TabItem_ReturnPayment;
-    internal TabItem TabItem_XML;
-
-    public MainWindow()
-    {
-    }
     /// <summary>
     /// Tabs are built in code and added in this order, which is the order shown to the user.
     /// </summary>
@@ -51,47 +31,6 @@ public partial class MainWindow : Window
     {
         _windowService = windowService;
         InitializeComponent();
-    }
-
-    private void InitializeComponent()
-    {
-        ConditionTab = new TabItem { Name = "ConditionTab" };
-        PersonInfoTab = new TabItem { Name = "PersonInfoTab" };
-        TabItem_Income = new TabItem { Name = "TabItem_Income" };
-        TabItem_IncomeOut = new TabItem { Name = "TabItem_IncomeOut" };
-        TabItem_Enterprices = new TabItem { Name = "TabItem_Enterprices" };
-        TabItem_PayOut = new TabItem { Name = "TabItem_PayOut" };
-        TabItem_Construction = new TabItem { Name = "TabItem_Construction" };
-        TabItem_Social = new TabItem { Name = "TabItem_Social" };
-        TabItem_Standart = new TabItem { Name = "TabItem_Standart" };
-        TabItem_Invest = new TabItem { Name = "TabItem_Invest" };
-        TabItem_LongTerm = new TabItem { Name = "TabItem_LongTerm" };
-        TabItem_cb = new TabItem { Name = "TabItem_cb" };
-        TabItem_ReturnPayment = new TabItem { Name = "TabItem_ReturnPayment" };
-        TabItem_XML = new TabItem { Name = "TabItem_XML" };
-
-        MenuTab = new TabControl { Name = "MenuTab" };
-        MenuTab.Items.Add(ConditionTab);
-        MenuTab.Items.Add(PersonInfoTab);
-        MenuTab.Items.Add(TabItem_Income);
-        MenuTab.Items.Add(TabItem_IncomeOut);
-        MenuTab.Items.Add(TabItem_Enterprices);
-        MenuTab.Items.Add(TabItem_PayOut);
-        MenuTab.Items.Add(TabItem_Construction);
-        MenuTab.Items.Add(TabItem_Social);
-        MenuTab.Items.Add(TabItem_Standart);
-        MenuTab.Items.Add(TabItem_Invest);
-        MenuTab.Items.Add(TabItem_LongTerm);
-        MenuTab.Items.Add(TabItem_cb);
-        MenuTab.Items.Add(TabItem_ReturnPayment);
-        MenuTab.Items.Add(TabItem_XML);
-        MenuTab.SelectionChanged += TabControl_SelectionChanged;
-
-        ParentContainer = new Grid { Name = "ParentContainer" };
-        ParentContainer.Children.Add(MenuTab);
-
-        Content = ParentContainer;
-        Closing += Window_Closing;
     }
 
     /// <summary>
