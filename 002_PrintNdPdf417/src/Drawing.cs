@@ -69,7 +69,7 @@ namespace PrintNdPdf417
             private static PngEncoder GetPagePngEncoder()
                 => new()
                 {
-                    SkipMetadata = false,
+                    IgnoreMetadata = false,
                     ColorType = PngColorType.Palette,
                     BitDepth = PngBitDepth.Bit1,
                     CompressionLevel = PngCompressionLevel.BestCompression
@@ -78,7 +78,6 @@ namespace PrintNdPdf417
             private static TiffEncoder GetPageTiffEncoder()
                 => new()
                 {
-                    SkipMetadata = false,
                     CompressionLevel = DeflateCompressionLevel.BestCompression,
                     BitsPerPixel = TiffBitsPerPixel.Bit1,
                     Compression = TiffCompression.CcittGroup4Fax
@@ -159,6 +158,12 @@ namespace PrintNdPdf417
             {
                 public const float FontSizeMax = 18f;
                 public const float FontSizeMin = 9f;
+            }
+
+            public static class Font
+            {
+                // The page caption, drawn on a canvas twice the caption box high and shrunk later.
+                public static readonly SixLabors.Fonts.Font OrientationIndexTextSized = PageImage.BoldFontFamily.CreateFont(18f, FontStyle.Bold);
             }
         }
 
@@ -355,6 +360,8 @@ namespace PrintNdPdf417
 
 
                 public ImageMeasurementUnitsConversion(Vector2 mm2px) => _mm2px = mm2px;
+
+                public Vector2 PixelsPerMillimeter => _mm2px;
             
                 public PointF[] MillimetersToPixels(PointF[] points)
                 {
@@ -387,6 +394,8 @@ namespace PrintNdPdf417
         
             public interface IImageMeasurementUnitsConversion
             {
+                Vector2 PixelsPerMillimeter { get; }
+
                 PointF[] MillimetersToPixels(PointF[] points);
                 PointF MillimetersToPixels(PointF point);
                 SizeF MillimetersToPixels(SizeF size);
@@ -400,7 +409,7 @@ namespace PrintNdPdf417
         }
         
         public static SizeF SizeInMillimeters(this Image image)
-            => new ImageExt(image).Convert.PixelsToMillimeters(image.Size);
+            => new ImageExt(image).Convert.PixelsToMillimeters(image.Size());
         
         public static void DrawImageFit(this IImageProcessingContext iipc, Image image, Rectangle rectangle,
             IResampler resampler, float opacity = 1f)
@@ -605,7 +614,7 @@ namespace PrintNdPdf417
             // image too.
             var formContext = new ImageExt(image);
 
-            var size = image.Size;
+            var size = image.Size();
 
             // A blank stored at a different resolution is resampled so its physical size in
             // millimetres is kept at the common 300 dpi; this relies on the original blank

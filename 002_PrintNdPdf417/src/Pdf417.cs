@@ -544,8 +544,8 @@ internal static partial class Pdf417
                 if (_orientation == Orientation.A4LG)
                 {
                     InitiateA4LG(
-                        formImage.Size,
-                        dataImage.Size,
+                        formImage.Size(),
+                        dataImage.Size(),
                         borderSize,
                         crossSize);
                 }
@@ -553,8 +553,8 @@ internal static partial class Pdf417
                 if (_orientation == Orientation.A4SG)
                 {
                     InitiateA4SG(
-                        formImage.Size,
-                        dataImage.Size,
+                        formImage.Size(),
+                        dataImage.Size(),
                         borderSize,
                         crossSize);
                 }

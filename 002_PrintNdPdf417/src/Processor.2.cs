@@ -3,7 +3,6 @@ using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
 using SixLabors.ImageSharp.Processing;
 using PrintNdPdf417.Printable;
-using PrintNdPdf417.Drawing;
 using PrintNdPdf417.Identification;
 using System.Diagnostics.CodeAnalysis;
 

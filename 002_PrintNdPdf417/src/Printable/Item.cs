@@ -1,4 +1,4 @@
-using PrintNdPdf417.Drawing;
+using static PrintNdPdf417.Drawing;
 using SixLabors.Fonts;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Drawing.Processing;
