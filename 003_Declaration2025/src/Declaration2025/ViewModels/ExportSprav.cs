@@ -1,6 +1,5 @@
 using Declaration2025.input_classes;
 using Declaration2025.Utilities;
-using Declaration2025.ViewModels.ExportXmlViewModels;
 using System;
 using System.Text;
 using System.Xml;
