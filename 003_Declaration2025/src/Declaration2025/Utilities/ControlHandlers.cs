@@ -24,14 +24,14 @@ public static class ControlHandlers
         PhysicalKey.Tab, PhysicalKey.Digit0, PhysicalKey.Digit1, PhysicalKey.Digit2, PhysicalKey.Digit3, PhysicalKey.Digit4,
         PhysicalKey.Digit5, PhysicalKey.Digit6, PhysicalKey.Digit7, PhysicalKey.Digit8, PhysicalKey.Digit9,
         // Клавиши в цифровом блоке
-        PhysicalKey.Numpad0, PhysicalKey.Numpad1, PhysicalKey.Numpad2, PhysicalKey.Numpad3, PhysicalKey.Numpad4,
-        PhysicalKey.Numpad5, PhysicalKey.Numpad6, PhysicalKey.Numpad7, PhysicalKey.Numpad8, PhysicalKey.Numpad9
+        PhysicalKey.NumPad0, PhysicalKey.NumPad1, PhysicalKey.NumPad2, PhysicalKey.NumPad3, PhysicalKey.NumPad4,
+        PhysicalKey.NumPad5, PhysicalKey.NumPad6, PhysicalKey.NumPad7, PhysicalKey.NumPad8, PhysicalKey.NumPad9
     };
 
     private static readonly HashSet<PhysicalKey> EnableSepKey = new HashSet<PhysicalKey>()
     {
         // Клавиши с разделителями
-        PhysicalKey.Comma, PhysicalKey.Period, PhysicalKey.Slash, PhysicalKey.NumpadDecimal
+        PhysicalKey.Comma, PhysicalKey.Period, PhysicalKey.Slash, PhysicalKey.NumPadDecimal
     };
 
     private static readonly HashSet<PhysicalKey> RussianLettersKey = new HashSet<PhysicalKey>()
@@ -132,25 +132,25 @@ public static class ControlHandlers
     {
         switch (val)
         {
-            case PhysicalKey.Digit0 or PhysicalKey.Numpad0:
+            case PhysicalKey.Digit0 or PhysicalKey.NumPad0:
                 return "0";
-            case PhysicalKey.Digit1 or PhysicalKey.Numpad1:
+            case PhysicalKey.Digit1 or PhysicalKey.NumPad1:
                 return "1";
-            case PhysicalKey.Digit2 or PhysicalKey.Numpad2:
+            case PhysicalKey.Digit2 or PhysicalKey.NumPad2:
                 return "2";
-            case PhysicalKey.Digit3 or PhysicalKey.Numpad3:
+            case PhysicalKey.Digit3 or PhysicalKey.NumPad3:
                 return "3";
-            case PhysicalKey.Digit4 or PhysicalKey.Numpad4:
+            case PhysicalKey.Digit4 or PhysicalKey.NumPad4:
                 return "4";
-            case PhysicalKey.Digit5 or PhysicalKey.Numpad5:
+            case PhysicalKey.Digit5 or PhysicalKey.NumPad5:
                 return "5";
-            case PhysicalKey.Digit6 or PhysicalKey.Numpad6:
+            case PhysicalKey.Digit6 or PhysicalKey.NumPad6:
                 return "6";
-            case PhysicalKey.Digit7 or PhysicalKey.Numpad7:
+            case PhysicalKey.Digit7 or PhysicalKey.NumPad7:
                 return "7";
-            case PhysicalKey.Digit8 or PhysicalKey.Numpad8:
+            case PhysicalKey.Digit8 or PhysicalKey.NumPad8:
                 return "8";
-            case PhysicalKey.Digit9 or PhysicalKey.Numpad9:
+            case PhysicalKey.Digit9 or PhysicalKey.NumPad9:
                 return "9";
             default:
                 return "";
