@@ -424,7 +424,7 @@ namespace PrintNdPdf417App
 			// size.
 			return new()
 			{
-				SkipMetadata = false,
+				IgnoreMetadata = false,
 				ColorType = PngColorType.Palette,
 				BitDepth = PngBitDepth.Bit1,
 				CompressionLevel = PngCompressionLevel.BestCompression
@@ -438,7 +438,6 @@ namespace PrintNdPdf417App
 		{
 			return new()
 			{
-				SkipMetadata = false,
 				CompressionLevel = SixLabors.ImageSharp.Compression.Zlib.DeflateCompressionLevel.BestCompression,
 				BitsPerPixel = TiffBitsPerPixel.Bit1,
 				Compression = TiffCompression.CcittGroup4Fax
@@ -639,12 +638,14 @@ namespace PrintNdPdf417App
 			var printerSettings = new PrinterSettings();
 			foreach (PaperSize ps in printerSettings.PaperSizes)
 			{
-				if (ps.Kind == kind[0])
+				// CUPS gives A4 as a Custom paper named "A4".
+				var psKind = ps.Kind == PaperKind.Custom && ps.PaperName == "A4" ? PaperKind.A4 : ps.Kind;
+				if (psKind == kind[0])
 					return ps;
 				else
 					for (int i = 1; i < kind.Length; i++)
 					{
-						if (ps.Kind == kind[i])
+						if (psKind == kind[i])
 						{
 							// Each fallback is stored at its own index, so the earliest preferred
 							// kind wins over the order in which the printer lists its paper sizes.

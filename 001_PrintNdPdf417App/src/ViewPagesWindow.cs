@@ -20,7 +20,7 @@ namespace PrintNdPdf417App
 		}
 		void CopyDiagnose_OnClick(object sender, global::Avalonia.Interactivity.RoutedEventArgs e)
 		{
-			Clipboard?.SetTextAsync(TroubleDiagnose.Content?.ToString());
+			Clipboard?.SetTextAsync((DataContext as ViewPagesViewModel)?.Diagnose);
 			Close();
 		}
 		void InputElement_OnPointerWheelChanged(object? sender, PointerWheelEventArgs e)
