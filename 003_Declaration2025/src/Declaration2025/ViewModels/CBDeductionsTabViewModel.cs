@@ -121,7 +121,7 @@ namespace Declaration2025.ViewModels
 					{
 						// Переходим на вкладку "К возврату или зачету"
 						_mainWindow.FindControl<TabItem>("TabItem_PayOut").IsSelected = true;
-						_mainWindow.FindControl<TabItem>("TabItem_Cb").IsSelected = true;
+						_mainWindow.FindControl<TabItem>("TabItem_cb").IsSelected = true;
 						e.Handled = true;
 						return true;
 					}

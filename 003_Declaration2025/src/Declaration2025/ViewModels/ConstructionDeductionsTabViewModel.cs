@@ -1,19 +1,16 @@
 using Avalonia.Controls;
 using Avalonia.Media;
-using Declaration2025.Model;
 using Declaration2025.Services;
 using Declaration2025.Views.Dialogs;
 using InputClasses;
 using ReactiveUI;
 using System;
 using System.Collections.Generic;
-using ValidationClass;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Avalonia.Controls.Primitives;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using static Declaration2025.Model.Converter;
 using Declaration2025.ViewModels.DialogViewModels;
 using Avalonia.Media.Imaging;
 

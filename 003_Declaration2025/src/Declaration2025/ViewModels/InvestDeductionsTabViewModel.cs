@@ -1,6 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
-using Declaration2025.InputClasses;
+using InputClasses;
 using Declaration2025.Services;
 using Declaration2025.ViewModels.DialogViewModels;
 using Declaration2025.Views.Dialogs;
@@ -105,7 +105,7 @@ namespace Declaration2025.ViewModels
                 string validationMessage = Validate();
                 if (!string.IsNullOrWhiteSpace(validationMessage))
                 {
-                    var dialog = new Views.Dialogs.ValidateDialogWindow
+                    var dialog = new ValidateDialogWindow
                     {
                         ValidationMessage = validationMessage
                     };

@@ -2,7 +2,7 @@ using Avalonia.Animation.Easings;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Interactivity;
-using Declaration2025.InputClasses;
+using InputClasses;
 using Declaration2025.Services;
 using Declaration2025.ViewModels.DialogViewModels;
 using Declaration2025.Views.Dialogs;
@@ -150,7 +150,7 @@ namespace Declaration2025.ViewModels
                 string validationMessage = Validate();
                 if (!string.IsNullOrWhiteSpace(validationMessage))
                 {
-                    var dialog = new Views.Dialogs.ValidateDialogWindow
+                    var dialog = new ValidateDialogWindow
                     {
                         ValidationMessage = validationMessage
                     };

@@ -433,7 +433,7 @@ namespace Declaration2025.ViewModels
                 // The contract list shows a fixed label for compulsory contributions and the
                 // contract name for the other types. Add and edit use the same rule.
                 foreach (var pension in _contract)
-                    if (pension.TypePension == PensionPayment.PensionTypes.Compulsory)
+                    if (pension.TypePension == TypePensionEnum.SVNP_additional)
                         ContractItems.Add("Дополнительные страховые взносы на накопительную пенсию");
                     else
                         ContractItems.Add(pension.Name);
@@ -468,7 +468,7 @@ namespace Declaration2025.ViewModels
                 // pension contributions are left out of both totals.
                 foreach (var pensionPayment in social.PensionPaymentsList)
                 {
-                    if (pensionPayment.TypePension != PensionPayment.PensionTypes.Compulsory &&
+                    if (pensionPayment.TypePension != TypePensionEnum.SVNP_additional &&
                         pensionPayment.IsSimplified)
                     {
                         totalRefLimit += pensionPayment.SimplifiedReturnSum;
@@ -678,7 +678,7 @@ namespace Declaration2025.ViewModels
 
             if (res != null)
             {
-                if (res.TypePension == PensionPayment.PensionTypes.Compulsory)
+                if (res.TypePension == TypePensionEnum.SVNP_additional)
                     ContractItems.Add("Дополнительные страховые взносы на накопительную пенсию");
                 else
                     ContractItems.Add(res.Name);
@@ -723,7 +723,7 @@ namespace Declaration2025.ViewModels
 
                 if (res != null && index >= 0)
                 {
-                    if (res.TypePension == PensionPayment.PensionTypes.Compulsory)
+                    if (res.TypePension == TypePensionEnum.SVNP_additional)
                         ContractItems[index] = "Дополнительные страховые взносы на накопительную пенсию";
                     else
                         ContractItems[index] = res.Name;

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace Declaration2025;
+
+public partial class CBDeductionsTabView : UserControl
+{
+    public CBDeductionsTabView()
+    {
+        InitializeComponent();
+    }
+}

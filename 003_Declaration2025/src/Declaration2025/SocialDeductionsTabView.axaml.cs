@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace Declaration2025;
+
+public partial class SocialDeductionsTabView : UserControl
+{
+    public SocialDeductionsTabView()
+    {
+        InitializeComponent();
+    }
+}
