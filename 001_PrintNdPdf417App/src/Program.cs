@@ -48,8 +48,10 @@ namespace PrintNdPdf417App
 					processor = null;
 				}
 
-				var app = new App(processor, prepareError, title, print);
-				BuildAvaloniaApp(() => app).StartWithClassicDesktopLifetime(args);
+				// The App is made inside Avalonia's setup: an AvaloniaObject made earlier would bind
+				// the dispatcher before the platform is there.
+				App app = null!;
+				BuildAvaloniaApp(() => app = new App(processor, prepareError, title, print)).StartWithClassicDesktopLifetime(args);
 				if (app.Error is not null)
 					throw app.Error;
 				if (app.ViewModel is { Trouble: true } vm)
