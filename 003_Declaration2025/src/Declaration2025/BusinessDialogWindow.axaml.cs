@@ -1,7 +1,7 @@
 using System;
 using Avalonia.Controls;
 using Avalonia.Interactivity;
-using Declaration2025.InputClasses;
+using InputClasses;
 using System.Collections.ObjectModel;
 using System.Linq;
 

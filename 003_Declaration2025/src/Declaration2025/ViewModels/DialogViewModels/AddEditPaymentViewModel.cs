@@ -4,7 +4,6 @@ using ReactiveUI;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Declaration2025.DataContext;
 using System.Reactive;
 using System.Windows.Input;
 using Declaration2025.input_classes;
@@ -32,6 +31,7 @@ namespace Declaration2025.ViewModels.DialogViewModels
         {
             _window = window;
             _paymentSum = pay.PaymentSum;
+            _paymentDate = pay.PaymentDate;
             AddItemCommand = ReactiveCommand.Create(AddItem);
             CloseCommand = ReactiveCommand.Create(Close);
 

@@ -2,7 +2,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Declaration2025.Utilities;
-using Declaration2025.ViewModels.Dialogs;
 
 namespace Declaration2025.Views.Dialogs;
 

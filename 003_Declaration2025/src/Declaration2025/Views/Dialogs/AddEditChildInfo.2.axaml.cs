@@ -79,9 +79,9 @@ public partial class AddEditChildInfo : Window
         statusPanel.Children.Add(new TextBlock { Text = "Статус ребенка", Margin = new Thickness(5, 5, 5, 5) });
         // These radio buttons have no GroupName, so Avalonia groups them by their parent panel.
         // Each status set therefore stays exclusive only while it stays in its own section panel.
-        AddRadioButton(statusPanel, "RB_1", "Первый", "IsFirstChild", new Thickness(20, 5, 10, 0), nameScope, null);
-        AddRadioButton(statusPanel, "RB_2", "Второй", "IsSecondChild", new Thickness(20, 5, 10, 0), nameScope, null);
-        AddRadioButton(statusPanel, "RB_3", "Третий или последующий", "IsThirdChild", new Thickness(20, 5, 10, 0), nameScope, null);
+        AddRadioButton(statusPanel, "RB_1", "Первый", "IsFirst", new Thickness(20, 5, 10, 0), nameScope, null);
+        AddRadioButton(statusPanel, "RB_2", "Второй", "IsSecond", new Thickness(20, 5, 10, 0), nameScope, null);
+        AddRadioButton(statusPanel, "RB_3", "Третий или последующий", "IsThird", new Thickness(20, 5, 10, 0), nameScope, null);
 
         // Deduction period
         var periodPanel = AddSection(root, "g", new Thickness(13, 10, 13, 0), nameScope);
@@ -94,19 +94,19 @@ public partial class AddEditChildInfo : Window
         // The handler is attached only to Checked, so it runs when an option gets selected, never
         // when one is cleared.
         AddRadioButton(periodPanel, "RB_10", "Весь год", "IsYear", new Thickness(20, 5, 20, 0), nameScope, RB4_Checked);
-        AddRadioButton(periodPanel, "RB_11", "Определенные месяцы", "IsMonth", new Thickness(20, 5, 20, 0), nameScope, RB4_Checked);
+        AddRadioButton(periodPanel, "RB_11", "Определенные месяцы", "IsDif0", new Thickness(20, 5, 20, 0), nameScope, RB4_Checked);
         // The suffix keeps the checkbox names of each month grid distinct within the shared name
         // scope, for example "IsJan0" here, "IsJan" for disability and "IsJan2" for single parent.
         // A repeated suffix would register the same name twice.
-        AddMonthGrid(periodPanel, "IsMonthVisible", "0", nameScope);
+        AddMonthGrid(periodPanel, "IsVisibleDif0", "0", nameScope);
 
         // Disability
         var disabilityPanel = AddSection(root, "b", new Thickness(13, 10, 13, 0), nameScope);
         disabilityPanel.Children.Add(new TextBlock { Text = "Данные об инвалидности ребенка", Margin = new Thickness(5, 5, 5, 5) });
-        AddRadioButton(disabilityPanel, "RB_4", "Инвалидность отсутствует", "IsNoDisability", new Thickness(20, 5, 20, 0), nameScope, RB2_Checked);
-        AddRadioButton(disabilityPanel, "RB_5", "Инвалид", "IsDisability", new Thickness(20, 5, 20, 0), nameScope, RB2_Checked);
-        AddRadioButton(disabilityPanel, "RB_6", "Статус в течение года менялся и ребенок был инвалидом только в следующие месяцы...", "IsDisabilityToMonth", new Thickness(20, 5, 20, 0), nameScope, RB2_Checked);
-        AddMonthGrid(disabilityPanel, "IsDisabilityMonthVisible", "", nameScope);
+        AddRadioButton(disabilityPanel, "RB_4", "Инвалидность отсутствует", "IsNone", new Thickness(20, 5, 20, 0), nameScope, RB2_Checked);
+        AddRadioButton(disabilityPanel, "RB_5", "Инвалид", "IsInvalid", new Thickness(20, 5, 20, 0), nameScope, RB2_Checked);
+        AddRadioButton(disabilityPanel, "RB_6", "Статус в течение года менялся и ребенок был инвалидом только в следующие месяцы...", "IsDif", new Thickness(20, 5, 20, 0), nameScope, RB2_Checked);
+        AddMonthGrid(disabilityPanel, "IsVisibleDif", "", nameScope);
 
         // Data affecting the deduction amount
         var parentPanel = AddSection(root, "c", new Thickness(13, 10, 13, 0), nameScope);
@@ -123,10 +123,10 @@ public partial class AddEditChildInfo : Window
         guardianBox.Bind(ToggleButton.IsCheckedProperty, new Binding("IsOpek"));
         guardianBox.Bind(Visual.IsVisibleProperty, new Binding("IsOpekVisible"));
         parentPanel.Children.Add(guardianBox);
-        AddRadioButton(parentPanel, "RB_7", "Родитель", "IsParent", new Thickness(20, 5, 20, 0), nameScope, RB_Checked);
-        AddRadioButton(parentPanel, "RB_8", "Одинокий родитель (либо второй родитель оформил отказ от вычета)", "IsSingleParent", new Thickness(20, 5, 20, 0), nameScope, RB_Checked);
-        AddRadioButton(parentPanel, "RB_9", "Статус в течение года менялся, был одиноким родителем только в следующие месяцы...", "IsSingleParentToMonth", new Thickness(20, 5, 20, 0), nameScope, RB_Checked);
-        AddMonthGrid(parentPanel, "IsSingleVisible", "2", nameScope);
+        AddRadioButton(parentPanel, "RB_7", "Родитель", "IsSimple", new Thickness(20, 5, 20, 0), nameScope, RB_Checked);
+        AddRadioButton(parentPanel, "RB_8", "Одинокий родитель (либо второй родитель оформил отказ от вычета)", "IsAlone", new Thickness(20, 5, 20, 0), nameScope, RB_Checked);
+        AddRadioButton(parentPanel, "RB_9", "Статус в течение года менялся, был одиноким родителем только в следующие месяцы...", "IsDif2", new Thickness(20, 5, 20, 0), nameScope, RB_Checked);
+        AddMonthGrid(parentPanel, "IsVisibleDif2", "2", nameScope);
 
         // Dialog buttons
         var buttonPanel = new StackPanel

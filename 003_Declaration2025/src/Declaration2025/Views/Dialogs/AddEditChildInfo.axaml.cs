@@ -8,8 +8,8 @@ public partial class AddEditChildInfo : Window
 {
     public AddEditChildInfo()
     {
-        // Loads the paired AXAML markup, so named controls can't be used before this call.
-        InitializeComponent();
+        // Builds the layout in code (AddEditChildInfo.2.axaml.cs), so named controls can't be used before this call.
+        BuildLayout();
     }
 
     

@@ -30,7 +30,7 @@ public partial class AddEditConstructionDialogWindow : Window
     private void W_OnKeyDown_Kadastr(object? sender, KeyEventArgs e)
     {
         // Keep 100 in step with MaxLength on ObjectNumber in the XAML.
-        ControlHandlers.HandleKadastrKeyDown(sender, e, maxLength: 100);
+        ControlHandlers.HandleKadastrKeyDown(sender, e, full: 100);
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using Microsoft.Extensions.DependencyInjection;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
