@@ -14,9 +14,10 @@ using Avalonia.Media.Imaging;
 using Avalonia.Platform;
 using Avalonia.Styling;
 using Declaration2025.Views;
+using Declaration2025.Utilities;
+using Declaration2025.ViewModels;
 using System.Text.Json;
 using Avalonia.Controls.Presenters;
-using CurrencyConverter;
 
 
 namespace Declaration2025;
@@ -27,6 +28,11 @@ public partial class IncomeOutTab : UserControl
 {
     #region Конструктор и служебные переменные
     private List<int> RangeRub = new List<int> { 15, 20, 30 };
+
+    public IncomeOutTab()
+    {
+        InitializeComponent();
+    }
     #endregion
 
     #region Элементы разметки
@@ -70,7 +76,7 @@ public partial class IncomeOutTab : UserControl
             {
                 new Button
                 {
-                    [!Button.CommandProperty] = new Binding("AddSourceCommand"),
+                    [!Button.CommandProperty] = new Binding("OpenAddItemWindowCommand"),
                     Margin = new Thickness(5),
                     Width = 30,
                     Background = Brushes.White,
@@ -78,7 +84,7 @@ public partial class IncomeOutTab : UserControl
                 },
                 new Button
                 {
-                    [!Button.CommandProperty] = new Binding("DeleteSourceCommand"),
+                    [!Button.CommandProperty] = new Binding("DeleteItemCommand"),
                     Margin = new Thickness(5),
                     Width = 30,
                     Background = Brushes.White,
@@ -89,7 +95,7 @@ public partial class IncomeOutTab : UserControl
 
         EditSourse = new Button
         {
-            [!Button.CommandProperty] = new Binding("EditSourceCommand"),
+            [!Button.CommandProperty] = new Binding("EditItemCommand"),
             Margin = new Thickness(5),
             Width = 30,
             Name = "EditSourse",
@@ -101,7 +107,7 @@ public partial class IncomeOutTab : UserControl
 
         sourcesButtons.Children.Add(new Button
         {
-            [!Button.CommandProperty] = new Binding("CopySourceCommand"),
+            [!Button.CommandProperty] = new Binding("CopyItemCommand"),
             Width = 30,
             Margin = new Thickness(5),
             Background = Brushes.White,
@@ -110,8 +116,8 @@ public partial class IncomeOutTab : UserControl
 
         LB_PaySource = new ListBox
         {
-            [!SelectingItemsControl.SelectedIndexProperty] = new Binding("SelectedSourceIndex"),
-            [!ItemsControl.ItemsSourceProperty] = new Binding("PaySources"),
+            [!SelectingItemsControl.SelectedIndexProperty] = new Binding("SelectedIndex"),
+            [!ItemsControl.ItemsSourceProperty] = new Binding("CurrencyIncomes"),
             Name = "LB_PaySource",
             Height = 120,
             [Grid.ColumnProperty] = 1,
@@ -120,7 +126,7 @@ public partial class IncomeOutTab : UserControl
             ItemTemplate = new FuncDataTemplate<object>((item, _) => new Border
             {
                 Name = "MainBorder",
-                Child = new ContentControl { Content = item }
+                Child = new TextBlock { [!TextBlock.TextProperty] = new Binding("SourseName") }
             })
         };
         nameScope.Register("LB_PaySource", LB_PaySource);
@@ -152,8 +158,8 @@ public partial class IncomeOutTab : UserControl
         IncomeDate = new CalendarDatePicker
         {
             Name = "IncomeDate",
-            [!CalendarDatePicker.SelectedDateProperty] = new Binding("IncomeDateValue"),
-            [!InputElement.IsEnabledProperty] = new Binding("IsIncomeEditable"),
+            [!CalendarDatePicker.SelectedDateProperty] = new Binding("IncomeGetDate"),
+            [!InputElement.IsEnabledProperty] = new Binding("EnableControls"),
             [Grid.RowProperty] = 0,
             Width = 200,
             Margin = new Thickness(5, 5, 0, 5)
@@ -170,9 +176,9 @@ public partial class IncomeOutTab : UserControl
                 IncomeDate,
                 new Button
                 {
-                    [!InputElement.IsEnabledProperty] = new Binding("IsIncomeEditable"),
+                    [!InputElement.IsEnabledProperty] = new Binding("EnableControls"),
                     [Grid.ColumnProperty] = 1,
-                    [!Button.CommandProperty] = new Binding("CopyIncomeCommand"),
+                    [!Button.CommandProperty] = new Binding("CopyDateCommand"),
                     Margin = new Thickness(5),
                     Background = Brushes.White,
                     HorizontalAlignment = HorizontalAlignment.Left,
@@ -192,8 +198,8 @@ public partial class IncomeOutTab : UserControl
         HoldDate = new CalendarDatePicker
         {
             Name = "HoldDate",
-            [!CalendarDatePicker.SelectedDateProperty] = new Binding("HoldDateValue"),
-            [!InputElement.IsEnabledProperty] = new Binding("IsIncomeEditable"),
+            [!CalendarDatePicker.SelectedDateProperty] = new Binding("HoldDate"),
+            [!InputElement.IsEnabledProperty] = new Binding("EnableControls"),
             Width = 200,
             [Grid.RowProperty] = 2,
             [Grid.ColumnProperty] = 1,
@@ -222,9 +228,9 @@ public partial class IncomeOutTab : UserControl
                 new Button
                 {
                     Margin = new Thickness(5),
-                    [!InputElement.IsEnabledProperty] = new Binding("IsIncomeEditable"),
+                    [!InputElement.IsEnabledProperty] = new Binding("EnableControls"),
                     Content = "...",
-                    [!Button.CommandProperty] = new Binding("SelectCurrencyCommand")
+                    [!Button.CommandProperty] = new Binding("OpenCountryCodesDialogCommand")
                 },
                 new TextBox
                 {
@@ -238,8 +244,8 @@ public partial class IncomeOutTab : UserControl
 
         incomeGrid.Children.Add(new CheckBox
         {
-            [!InputElement.IsEnabledProperty] = new Binding("IsIncomeEditable"),
-            [!ToggleButton.IsCheckedProperty] = new Binding("IsAutoRate"),
+            [!InputElement.IsEnabledProperty] = new Binding("EnableControls"),
+            [!ToggleButton.IsCheckedProperty] = new Binding("CheckAutoRate"),
             Content = "Автоматическое определение курса валют",
             [Grid.RowProperty] = 4,
             [Grid.ColumnSpanProperty] = 3,
@@ -248,15 +254,15 @@ public partial class IncomeOutTab : UserControl
 
         var unitsPanel = new StackPanel { Orientation = Orientation.Horizontal, [Grid.RowProperty] = 5 };
         unitsPanel.Children.Add(new TextBlock { Text = "За", Margin = new Thickness(5) });
-        unitsPanel.Children.Add(CreateRateBox("IncomeCurrencyUnits", "N0", new Thickness(5, 5, 30, 5), W_OnKeyDown7));
+        unitsPanel.Children.Add(CreateRateBox("CurrencyUnits", "N0", new Thickness(5, 5, 30, 5), W_OnKeyDown7));
         unitsPanel.Children.Add(new TextBlock { Text = "у.е", Margin = new Thickness(5) });
-        unitsPanel.Children.Add(CreateRateBox("HoldCurrencyUnits", "N0", new Thickness(5), W_OnKeyDown7));
+        unitsPanel.Children.Add(CreateRateBox("CurrencyUnitsHoldDate", "N0", new Thickness(5), W_OnKeyDown7));
         incomeGrid.Children.Add(unitsPanel);
 
         var ratePanel = new StackPanel { [Grid.RowProperty] = 6, Orientation = Orientation.Horizontal };
-        ratePanel.Children.Add(CreateRateBox("IncomeCurrencyRate", "N2", new Thickness(32, 5, 30, 5), W_OnKeyDown52));
+        ratePanel.Children.Add(CreateRateBox("CurrencyExchange", "N2", new Thickness(32, 5, 30, 5), W_OnKeyDown52));
         ratePanel.Children.Add(new TextBlock { Text = "руб.", Margin = new Thickness(-4, 5, 5, 5) });
-        ratePanel.Children.Add(CreateRateBox("HoldCurrencyRate", "N2", new Thickness(5), W_OnKeyDown52));
+        ratePanel.Children.Add(CreateRateBox("CurrencyExchangeHoldDate", "N2", new Thickness(5), W_OnKeyDown52));
         incomeGrid.Children.Add(ratePanel);
 
         mainGrid.Children.Add(CreateSection(1, "Сведения о полученном доходе", incomeGrid));
@@ -281,16 +287,16 @@ public partial class IncomeOutTab : UserControl
                 {
                     Margin = new Thickness(5),
                     Width = 120,
-                    [!TextBox.TextProperty] = new Binding("IncomeCode"),
+                    [!TextBox.TextProperty] = new Binding("SelectedCode"),
                     HorizontalAlignment = HorizontalAlignment.Left,
                     IsEnabled = false
                 },
                 new Button
                 {
-                    [!InputElement.IsEnabledProperty] = new Binding("IsIncomeEditable"),
+                    [!InputElement.IsEnabledProperty] = new Binding("EnableControls"),
                     Content = "...",
                     Margin = new Thickness(5),
-                    [!Button.CommandProperty] = new Binding("SelectIncomeCodeCommand")
+                    [!Button.CommandProperty] = new Binding("OpenDialogCommand")
                 }
             }
         });
@@ -299,12 +305,12 @@ public partial class IncomeOutTab : UserControl
 
         NUB_CurrentSumForeign = new NumericUpDown
         {
-            [!TemplatedControl.BackgroundProperty] = new Binding("SumForeignBackground"),
+            [!TemplatedControl.BackgroundProperty] = new Binding("ColorSumForeign"),
             Name = "NUB_CurrentSumForeign",
             ShowButtonSpinner = false,
             Increment = 0,
-            [!InputElement.IsEnabledProperty] = new Binding("IsForeignEditable"),
-            [!NumericUpDown.ValueProperty] = new Binding("SumForeign"),
+            [!InputElement.IsEnabledProperty] = new Binding("EnableControlIncomeSum"),
+            [!NumericUpDown.ValueProperty] = new Binding("CurrentSumForeign"),
             FormatString = "N2",
             [Grid.RowProperty] = 1,
             [Grid.ColumnProperty] = 1,
@@ -326,7 +332,7 @@ public partial class IncomeOutTab : UserControl
             Name = "NUB_CurrentSumRU",
             ShowButtonSpinner = false,
             Increment = 0,
-            [!NumericUpDown.ValueProperty] = new Binding("SumRub"),
+            [!NumericUpDown.ValueProperty] = new Binding("CurrentSumRU"),
             FormatString = "N2",
             IsEnabled = false,
             [Grid.RowProperty] = 2,
@@ -343,7 +349,7 @@ public partial class IncomeOutTab : UserControl
         {
             Text = "Особая налоговая ставка",
             [Grid.RowProperty] = 3,
-            [!Visual.IsVisibleProperty] = new Binding("IsTaxRateVisible"),
+            [!Visual.IsVisibleProperty] = new Binding("IsTaxRate"),
             Margin = new Thickness(5)
         });
 
@@ -352,12 +358,12 @@ public partial class IncomeOutTab : UserControl
             Name = "NUB_TaxRate",
             ShowButtonSpinner = false,
             Increment = 0,
-            [!NumericUpDown.ValueProperty] = new Binding("TaxRatePercent"),
+            [!NumericUpDown.ValueProperty] = new Binding("TaxRate"),
             [Grid.RowProperty] = 3,
             [Grid.ColumnProperty] = 1,
             Margin = new Thickness(5),
             Width = 30,
-            [!Visual.IsVisibleProperty] = new Binding("IsTaxRateVisible"),
+            [!Visual.IsVisibleProperty] = new Binding("IsTaxRate"),
             HorizontalAlignment = HorizontalAlignment.Left
         };
         nameScope.Register("NUB_TaxRate", NUB_TaxRate);
@@ -380,9 +386,9 @@ public partial class IncomeOutTab : UserControl
         {
             Content = "...",
             Name = "Btn_OpenDeductionDialog",
-            [!Button.CommandProperty] = new Binding("SelectDeductionCommand"),
+            [!Button.CommandProperty] = new Binding("OpenDeductionDialogCommand"),
             Margin = new Thickness(5),
-            [!InputElement.IsEnabledProperty] = new Binding("IsDeductionSelectable")
+            [!InputElement.IsEnabledProperty] = new Binding("EnableDeduction")
         };
         nameScope.Register("Btn_OpenDeductionDialog", Btn_OpenDeductionDialog);
 
@@ -394,7 +400,7 @@ public partial class IncomeOutTab : UserControl
             {
                 new TextBox
                 {
-                    [!TextBox.TextProperty] = new Binding("DeductionCode"),
+                    [!TextBox.TextProperty] = new Binding("SelectedDeduction"),
                     Margin = new Thickness(5),
                     Width = 120,
                     HorizontalAlignment = HorizontalAlignment.Left,
@@ -419,7 +425,7 @@ public partial class IncomeOutTab : UserControl
             Increment = 0,
             FormatString = "N2",
             [!NumericUpDown.ValueProperty] = new Binding("DeductionSum"),
-            [!InputElement.IsEnabledProperty] = new Binding("IsDeductionSumEditable"),
+            [!InputElement.IsEnabledProperty] = new Binding("EnableControlDeductSum"),
             [Grid.ColumnProperty] = 1,
             [Grid.RowProperty] = 1,
             Margin = new Thickness(5),
@@ -449,9 +455,9 @@ public partial class IncomeOutTab : UserControl
             Name = "NUB_CurrentTaxForeign",
             ShowButtonSpinner = false,
             Increment = 0,
-            [!NumericUpDown.ValueProperty] = new Binding("TaxForeign"),
+            [!NumericUpDown.ValueProperty] = new Binding("CurrentTaxForeign"),
             FormatString = "N2",
-            [!InputElement.IsEnabledProperty] = new Binding("IsForeignEditable"),
+            [!InputElement.IsEnabledProperty] = new Binding("EnableControlIncomeSum"),
             [Grid.RowProperty] = 0,
             [Grid.ColumnProperty] = 1,
             Margin = new Thickness(5),
@@ -472,7 +478,7 @@ public partial class IncomeOutTab : UserControl
             Name = "NUB_CurrentTaxRU",
             ShowButtonSpinner = false,
             Increment = 0,
-            [!NumericUpDown.ValueProperty] = new Binding("TaxRub"),
+            [!NumericUpDown.ValueProperty] = new Binding("CurrentTaxRU"),
             FormatString = "N2",
             IsEnabled = false,
             [Grid.RowProperty] = 1,
@@ -504,10 +510,10 @@ public partial class IncomeOutTab : UserControl
 
         TB_NumberKIK = new TextBox
         {
-            [!TemplatedControl.BackgroundProperty] = new Binding("KikNumberBackground"),
+            [!TemplatedControl.BackgroundProperty] = new Binding("ColorNumberKIK"),
             Name = "TB_NumberKIK",
-            [!TextBox.TextProperty] = new Binding("KikNumber"),
-            [!InputElement.IsEnabledProperty] = new Binding("IsKikEditable"),
+            [!TextBox.TextProperty] = new Binding("NumberKIK"),
+            [!InputElement.IsEnabledProperty] = new Binding("EnableControlNumberKIK"),
             [Grid.RowProperty] = 0,
             [Grid.ColumnProperty] = 1,
             Margin = new Thickness(5),
@@ -535,9 +541,9 @@ public partial class IncomeOutTab : UserControl
             Name = "NUB_TaxKIK",
             ShowButtonSpinner = false,
             Increment = 0,
-            [!NumericUpDown.ValueProperty] = new Binding("KikTaxRub"),
+            [!NumericUpDown.ValueProperty] = new Binding("TaxKIK"),
             FormatString = "N0",
-            [!InputElement.IsEnabledProperty] = new Binding("IsKikTaxEditable"),
+            [!InputElement.IsEnabledProperty] = new Binding("EnableControlTaxKIK"),
             [Grid.RowProperty] = 1,
             [Grid.ColumnProperty] = 1,
             Height = 20,
@@ -572,15 +578,15 @@ public partial class IncomeOutTab : UserControl
             {
                 new RadioButton
                 {
-                    [!InputElement.IsEnabledProperty] = new Binding("IsKikProfitEditable"),
-                    [!ToggleButton.IsCheckedProperty] = new Binding("IsKikByReport"),
+                    [!InputElement.IsEnabledProperty] = new Binding("EnableRB"),
+                    [!ToggleButton.IsCheckedProperty] = new Binding("FinReport"),
                     Content = "По данным фин. отчетности КИК",
                     Margin = new Thickness(5, 5, 0, 5)
                 },
                 new RadioButton
                 {
-                    [!InputElement.IsEnabledProperty] = new Binding("IsKikProfitEditable"),
-                    [!ToggleButton.IsCheckedProperty] = new Binding("IsKikByRussianRules"),
+                    [!InputElement.IsEnabledProperty] = new Binding("EnableRB"),
+                    [!ToggleButton.IsCheckedProperty] = new Binding("RFOrgRules"),
                     Content = "По правилам для российских организаций",
                     Margin = new Thickness(5, 0, 5, 5)
                 }
@@ -631,11 +637,11 @@ public partial class IncomeOutTab : UserControl
     {
         var box = new NumericUpDown
         {
-            [!TemplatedControl.BackgroundProperty] = new Binding("RateBackground"),
+            [!TemplatedControl.BackgroundProperty] = new Binding("ColorCurrencyRate"),
             ShowButtonSpinner = false,
             Increment = 0,
             FormatString = format,
-            [!InputElement.IsEnabledProperty] = new Binding("IsRateEditable"),
+            [!InputElement.IsEnabledProperty] = new Binding("AutoRateControlIsEnabled"),
             [!NumericUpDown.ValueProperty] = new Binding(valuePath),
             Width = 100,
             Margin = margin
@@ -665,6 +671,7 @@ public partial class IncomeOutTab : UserControl
     /// </summary>
     /// <param name="MainWindow">Главное окно для доступа</param>
     /// <param name="index">Текущий выбранный индекс</param>
+#if DOCLIST_XML // another program's document model (README)
     public void FillingElementOnEventPay(MainWindow MainWindow, int index)
     {
         //поиск элемента в базе
@@ -702,6 +709,7 @@ public partial class IncomeOutTab : UserControl
 
         }
     }
+#endif
 
     #region Часто используемые методы
     /// <summary>
@@ -748,6 +756,7 @@ public partial class IncomeOutTab : UserControl
         }
     }
 
+#if DOCLIST_XML
     public void FindSourseByIndex(MainWindow MainWindow, int index)
     {
         // The loop runs NodesINCOutLeftCounter times and calls ItemTemplate.Build each time, so
@@ -763,10 +772,12 @@ public partial class IncomeOutTab : UserControl
             // The row for the given index is rebuilt once, after the loop.
             FillingElementOnEventPay(MainWindow, index);
         }
+#endif
     #endregion
 
     private void DatePicker_SelectedDateChanged(object? sender, SelectionChangedEventArgs e)
     {
+#if DOCLIST_XML
         if (sender is CalendarDatePicker s)
         {
             if (this.DataContext is MainViewModel vM)
@@ -774,10 +785,12 @@ public partial class IncomeOutTab : UserControl
                 vM.SaveVM(s);
             }
         }
+#endif
     }
 
     private void R_2_ValChange(object? sender, NumericUpDownValueChangedEventArgs e)
     {
+#if DOCLIST_XML
         if (sender is NumericUpDown s)
         {
             if (this.DataContext is MainViewModel vM)
@@ -785,10 +798,12 @@ public partial class IncomeOutTab : UserControl
                 vM.SaveVM(s);
             }
         }
+#endif
     }
 
     private void W_KeyDown_99(object? sender, KeyEventArgs e)
     {
+#if DOCLIST_XML
         if (sender is NumericUpDown s)
         {
             if (this.DataContext is MainViewModel vM)
@@ -796,6 +811,7 @@ public partial class IncomeOutTab : UserControl
                 vM.SaveVM(s);
             }
         }
+#endif
 
         // The value is saved to the view model before the key is filtered, so a key this filter
         // rejects still triggers a save.
@@ -804,6 +820,7 @@ public partial class IncomeOutTab : UserControl
 
     private void TappedSourse(object? sender, TappedEventArgs e)
     {
+#if DOCLIST_XML
         // The handler does nothing while no sources are counted, so a double tap on an empty list
         // never reaches the view model.
         if((this.DataContext as MainViewModel).NodesINCOutLeftCounter > 0)
@@ -826,25 +843,53 @@ public partial class IncomeOutTab : UserControl
             }
         }
         }
+#endif
     }
 
     private void GotFocus_RK(object? sender, GotFocusEventArgs e)
     {
+#if DOCLIST_XML
         if (sender is NumericUpDown s && this.DataContext is MainViewModel vM)
         {
             // The tuple records Enter as the key, the focused box, and 0 for foreign-currency
             // fields; GotFocus_Rub sends the same tuple with 1 for rouble fields.
             vM.CheckPresenceConvert = new Tuple<Key, object, int>(Key.Enter, s, 0);
         }
+#endif
     }
 
     private void GotFocus_Rub(object? sender, GotFocusEventArgs e)
     {
+#if DOCLIST_XML
         if (sender is NumericUpDown s && this.DataContext is MainViewModel vM)
         {
             vM.CheckPresenceConvert = new Tuple<Key, object, int>(Key.Enter, s, 1);
         }
+#endif
     }
+
+    #region Фильтры ввода полей вкладки
+    private void W_OnKeyDown(object? sender, KeyEventArgs e) => ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 12, 2);
+    private void W_OnKeyDown7(object? sender, KeyEventArgs e) => ControlHandlers.HandleNumericKeyDown(sender, e, 7);
+    private void W_OnKeyDown52(object? sender, KeyEventArgs e) => ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 5, 2);
+    private void W_OnKeyDown_Rub(object? sender, KeyEventArgs e) => ControlHandlers.HandleNumericKeyDown(sender, e, 12);
+    private void RK_12_ValChange(object? sender, NumericUpDownValueChangedEventArgs e) => ControlHandlers.HandleRK_ValChange(sender, e, 12);
+    private void R_12_ValChange(object? sender, NumericUpDownValueChangedEventArgs e) => ControlHandlers.HandleRub_ValChange(sender, e, 12);
+
+    // The deduction sum is limited by the chosen deduction, as in FlexIncomeDialogWindow.
+    private void W_OnKeyDown_Deduct(object? sender, KeyEventArgs e)
+    {
+        var maxSum = IncomeOutTabViewModel._maxSum;
+        ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 12, 2, maxSum == 0 || maxSum == 999999999999.99m ? null : maxSum);
+    }
+    private void SumCodV_ValChange(object? sender, NumericUpDownValueChangedEventArgs e) =>
+        ControlHandlers.HandleRK_ValChange(sender, e, 12, IncomeOutTabViewModel._maxSum == 0 ? null : IncomeOutTabViewModel._maxSum);
+
+    // The KIK number keeps the mask "ББ 99999"; pasting or cutting would break it.
+    private void NumDoc_KeyDown(object? sender, KeyEventArgs e) => ControlHandlers.HandleMaskKeyDown(sender, e, "ББ 99999");
+    private void NumDoc_Paste(object? sender, RoutedEventArgs e) => e.Handled = true;
+    private void NumDoc_Cut(object? sender, RoutedEventArgs e) => e.Handled = true;
+    #endregion
 
     private async void DoubleTapped(object? sender, TappedEventArgs e)
     {

@@ -2,10 +2,13 @@ using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
+using Avalonia.Input;
+using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
+using Declaration2025.Utilities;
 
 namespace Declaration2025;
 
@@ -21,7 +24,20 @@ public partial class IncomeTab : UserControl
     public IncomeTab()
     {
         InitializeComponent();
+        // Заголовки вкладок ставок: 13, 15, 18/20/22 и иные ставки
+        var tabs = this.GetControl<TabControl>("IncomesTabControl");
+        ((TabItem)tabs.Items[0]!).Header = BuildIncome13Badge(null);
+        ((TabItem)tabs.Items[1]!).Header = BuildIncome15Badge(null);
+        ((TabItem)tabs.Items[2]!).Header = BuildIncome182022Badge(null);
+        ((TabItem)tabs.Items[3]!).Header = BuildIncomeOtherBadge(null, "TabItem3Text");
     }
+
+    private void W_OnKeyDown_12_2(object? sender, KeyEventArgs e) => ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 12, 2);
+    private void W_OnKeyDown_12(object? sender, KeyEventArgs e) => ControlHandlers.HandleNumericKeyDown(sender, e, 12);
+    private void RK_12_ValChange(object? sender, NumericUpDownValueChangedEventArgs e) => ControlHandlers.HandleRK_ValChange(sender, e, 12);
+    private void R_12_ValChange(object? sender, NumericUpDownValueChangedEventArgs e) => ControlHandlers.HandleRub_ValChange(sender, e, 12);
+    private void GotFocus_RK(object? sender, GotFocusEventArgs e) => ControlHandlers.Got_Focus_RK(sender, e);
+    private void GotFocus_Rub(object? sender, GotFocusEventArgs e) => ControlHandlers.Got_Focus_Rub(sender, e);
 
     private void InitializeComponent()
     {
