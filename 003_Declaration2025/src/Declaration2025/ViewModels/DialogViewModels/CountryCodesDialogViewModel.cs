@@ -1,5 +1,5 @@
 using Avalonia.Controls;
-using Declaration2025.InputClasses;
+using InputClasses;
 using ReactiveUI;
 using System.Collections.Generic;
 using System.Windows.Input;

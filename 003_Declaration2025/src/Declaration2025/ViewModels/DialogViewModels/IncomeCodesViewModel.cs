@@ -1,9 +1,6 @@
 using Avalonia.Controls;
 using Declaration2025.input_classes;
 using Declaration2025.ViewModels;
-using MsBox.Avalonia;
-using MsBox.Avalonia.Enums;
-using MsBox.Avalonia.Models;
 using ReactiveUI;
 using System;
 using System.Collections.ObjectModel;

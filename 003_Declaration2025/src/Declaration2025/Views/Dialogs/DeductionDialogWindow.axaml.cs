@@ -1,5 +1,3 @@
-using Declaration2025.Resources.Convertors;
-using Declaration2025.ViewModels.Dialogs;
 using Avalonia.Controls;
 using Avalonia.Data.Core;
 using Avalonia.Data.Core.Plugins;
@@ -8,10 +6,8 @@ using Avalonia.Markup.Xaml;
 
 namespace Declaration2025.Views.Dialogs;
 
-public class DeductionDialogWindow : Window
+public partial class DeductionDialogWindow : Window
 {
-    internal Button OK;
-
     public DeductionDialogWindow()
     {
         InitializeComponent();
@@ -24,16 +20,6 @@ public class DeductionDialogWindow : Window
     public void TappedDeduction(object? sender,TappedEventArgs e)
     {
         // Passes null as the parameter; nothing happens if the button or its command is not found.
-        FindControl<Button>(nameof(OK))?.Command?.Execute(null);
-    }
-
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
-        OK = this.FindNameScope()?.Find<global::Avalonia.Controls.Button>("OK");
+        this.FindControl<Button>(nameof(OK))?.Command?.Execute(null);
     }
 }
