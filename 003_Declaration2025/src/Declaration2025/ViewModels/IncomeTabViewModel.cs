@@ -1444,6 +1444,7 @@ namespace Declaration2025.ViewModels
             // From here on the view model works on the declaration's own collection, so edits go
             // straight into it.
             SourseInfoList = declaration.SourseInfoList;
+            this.RaisePropertyChanged(nameof(SourseInfoList));
 
             LoadSourseInfo(0);
 
