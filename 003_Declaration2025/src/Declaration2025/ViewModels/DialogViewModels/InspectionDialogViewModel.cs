@@ -1,8 +1,6 @@
 using Avalonia.Controls;
 using Declaration2025.input_classes;
 using Declaration2025.Views;
-using MsBox.Avalonia;
-using MsBox.Avalonia.Enums;
 using ReactiveUI;
 using System.Collections.Generic;
 using System.Windows.Input;
