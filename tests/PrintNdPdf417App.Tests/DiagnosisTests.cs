@@ -10,7 +10,7 @@ public class DiagnosisTests
 {
     private static string NotADeclaration()
     {
-        string path = Path.Combine(Path.GetTempPath(), $"not-a-declaration-{Guid.NewGuid():N}.xml");
+        string path = Path.Combine(AppContext.BaseDirectory, "not-a-declaration.xml");
         File.WriteAllText(path, "<?xml version=\"1.0\"?><Файл ВерсФорм=\"5.21\"><Справка КНД=\"1151078\"/></Файл>");
         return path;
     }

@@ -89,5 +89,6 @@ public class ViewerTests
         for (int i = 0; i < 120 && job is null; i++, Thread.Sleep(500))
             job = Jobs().Except(before).FirstOrDefault();
         Assert.NotNull(job);
+        File.Delete(job);
     }
 }
