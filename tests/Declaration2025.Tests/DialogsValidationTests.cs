@@ -47,6 +47,7 @@ public class DialogsValidationTests
         w.GetControl<NumericUpDown>("Sum").Value = 100000;
         w.GetControl<CheckBox>("IsSimplified").IsChecked = true;
         Assert.Equal("Не указана сумма средств, возвращенных в упрощенном порядке", vm.ValidateFields());
+        w.Close();
     }
 
     [AvaloniaFact]
@@ -59,6 +60,7 @@ public class DialogsValidationTests
 
         w.GetControl<RadioButton>("RB_4").IsChecked = true;
         Assert.Equal("Введите сумму взносов", vm.ValidateFields());
+        w.Close();
     }
 
     [AvaloniaFact]
@@ -71,6 +73,7 @@ public class DialogsValidationTests
 
         w.GetControl<ComboBox>("ObjectName").SelectedIndex = 1;
         Assert.Equal("Введите способ приобретения дома", vm.ValidateFields());
+        w.Close();
     }
 
     [AvaloniaFact]
@@ -94,6 +97,7 @@ public class DialogsValidationTests
         var agreement = await result;
         Assert.Equal(TypeDSEnum.DS_agreement, agreement.TypeDS);
         Assert.Equal(50000m, agreement.InvestmentSum);
+        owner.Close();
     }
 
     [AvaloniaFact]
@@ -107,5 +111,6 @@ public class DialogsValidationTests
         w.GetControl<TextBox>("Bene_SurName").Text = "Иванов";
         w.GetControl<TextBox>("Bene_Name").Text = "Иван";
         Assert.StartsWith("Если не указан ИНН", OkMessage(w, vm.AddItemCommand));
+        w.Close();
     }
 }
