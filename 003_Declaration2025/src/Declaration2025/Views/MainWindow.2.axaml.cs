@@ -145,8 +145,8 @@ namespace Declaration2025.Views
             TabItem_Social.Header = CreateSocialDeductionHeader();
             TabItem_Standart.Header = CreateStandardDeductionHeader();
             TabItem_Invest.Header = CreateInvestmentDeductionHeader();
-            TabItem_LongTerm.Header = "Долгосрочные сбережения";
-            TabItem_cb.Header = "Убытки по ЦБ";
+            TabItem_LongTerm.Header = CreateCard(new Thickness(5, 15, 5, 15), new TextBlock { Text = "Долгосрочные сбережения", Margin = new Thickness(10) });
+            TabItem_cb.Header = CreateCard(new Thickness(5, 15, 5, 15), new TextBlock { Text = "Убытки по ЦБ", Margin = new Thickness(10) });
             deductionsTab.Items.Add(TabItem_Construction);
             deductionsTab.Items.Add(TabItem_Social);
             deductionsTab.Items.Add(TabItem_Standart);
