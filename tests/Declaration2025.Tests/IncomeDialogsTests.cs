@@ -110,7 +110,8 @@ public class IncomeDialogsTests
         Assert.Equal(("CFC Ltd", "196"), (income.SourseName, income.CountryCode2));
 
         tab.OpenAddItemWindowCommand.Execute(null);
-        var second = Owned<AddEditIncomeOutTabView>(mw);
+        var second = mw.OwnedWindows.OfType<AddEditIncomeOutTabView>().Single();
         Assert.False(((AddEditIncomeOutTabViewModel)second.DataContext!).IsFixedProfitEnabled);
+        second.Close();
     }
 }
