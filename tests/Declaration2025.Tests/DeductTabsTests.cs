@@ -9,6 +9,8 @@ using InputClasses;
 using LogicClasses;
 using Xunit;
 
+using static Declaration2025.Tests.TestApp;
+
 namespace Declaration2025.Tests;
 
 /// <summary>
@@ -17,40 +19,10 @@ namespace Declaration2025.Tests;
 /// </summary>
 public class DeductTabsTests
 {
-    private static (MainWindow Mw, MainWindowViewModel Vm, DeclarationClass Decl) Start()
-    {
-        var service = new Service();
-        var mw = App.Start(service, new WindowsService());
-        mw.Show();
-        var vm = (MainWindowViewModel)mw.DataContext!;
-        vm.ChangeDeclType(TypeDeclEnum.Simple, false);
-        return (mw, vm, service.GetCurrentDeclarationClass());
-    }
-
-    /// <summary>The view model of the dialog the last command opened over the main window.</summary>
-    private static T Dialog<T>(Window owner)
-    {
-        Dispatcher.UIThread.RunJobs();
-        return (T)owner.OwnedWindows.Last().DataContext!;
-    }
-
-    private static void Run(System.Windows.Input.ICommand command)
-    {
-        command.Execute(null);
-        Dispatcher.UIThread.RunJobs();
-    }
-
-    private static SvodSum Svod(DeclarationClass decl)
-    {
-        var svod = new SvodSum();
-        svod.MakeSvodSum(decl);
-        return svod;
-    }
-
     [AvaloniaFact]
     public void PropertyObjectsShareTheTwoMillionLimit()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = vm.ConstructionDeductionsTabViewModel;
         tab.EnableControls = true;
         foreach (var price in new[] { 1_500_000m, 800_000m })
@@ -73,7 +45,7 @@ public class DeductTabsTests
     [AvaloniaFact]
     public void SocialSumsShareTheCommonLimitAndChildEducationIsCappedPerChild()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = vm.SocialDeductionsTabViewModel;
         tab.EnableControls = true;
         tab.SelfEducationSum = 100_000m;
@@ -94,7 +66,7 @@ public class DeductTabsTests
     [AvaloniaFact]
     public void ChildrenGetTheirMonthlyAmountsUntilIncomePassesTheLimit()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         var work = new SourseInfo { IsPrimaryWork = true };
         for (byte m = 1; m <= 12; m++)
             work.Income13List.Add(new Income13 { IncomeCod = "2000", IncomeSum = 40_000m, Month = m });
@@ -117,7 +89,7 @@ public class DeductTabsTests
     [AvaloniaFact]
     public void IisAccountsOverFourHundredThousandAreRefused()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = vm.InvestDeductionsTabViewModel;
         tab.EnableIIS = true;
         foreach (var sum in new[] { 250_000m, 200_000m })
@@ -143,7 +115,7 @@ public class DeductTabsTests
     [AvaloniaFact]
     public void LongTermAgreementsAreCappedAtFiveHundredThousand()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = vm.LongTermDeductionsTabViewModel;
         tab.EnableControls = true;
         foreach (var forChild in new[] { false, true })

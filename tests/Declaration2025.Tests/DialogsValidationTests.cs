@@ -5,6 +5,8 @@ using Declaration2025.ViewModels.DialogViewModels;
 using Declaration2025.Views.Dialogs;
 using InputClasses;
 
+using static Declaration2025.Tests.TestApp;
+
 namespace Declaration2025.Tests;
 
 /// <summary>
@@ -18,18 +20,6 @@ public class DialogsValidationTests
         window.DataContext = vm;
         window.Show();
         return window;
-    }
-
-    /// <summary>OK shows the message window over the dialog, which stays open without a result.</summary>
-    private static string OkMessage(Window w, System.Windows.Input.ICommand ok)
-    {
-        ok.Execute(null);
-        Dispatcher.UIThread.RunJobs();
-        var msg = Assert.IsType<ValidateDialogWindow>(Assert.Single(w.OwnedWindows));
-        msg.Close();
-        Dispatcher.UIThread.RunJobs();
-        Assert.True(w.IsVisible);
-        return msg.ValidationMessage;
     }
 
     [AvaloniaFact]

@@ -5,6 +5,8 @@ using Declaration2025.ViewModels.DialogViewModels;
 using Declaration2025.Views.Dialogs;
 using InputClasses;
 
+using static Declaration2025.Tests.TestApp;
+
 namespace Declaration2025.Tests;
 
 /// <summary>
@@ -13,18 +15,6 @@ namespace Declaration2025.Tests;
 /// </summary>
 public class IncomeDialogsTests
 {
-    /// <summary>OK shows the message window over the dialog, which stays open.</summary>
-    private static string OkMessage(Window w, System.Windows.Input.ICommand ok)
-    {
-        ok.Execute(null);
-        Dispatcher.UIThread.RunJobs();
-        var msg = Assert.IsType<ValidateDialogWindow>(Assert.Single(w.OwnedWindows));
-        msg.Close();
-        Dispatcher.UIThread.RunJobs();
-        Assert.True(w.IsVisible);
-        return msg.ValidationMessage;
-    }
-
     private static T Owned<T>(Window owner) where T : Window
     {
         Dispatcher.UIThread.RunJobs();
@@ -34,7 +24,7 @@ public class IncomeDialogsTests
     [AvaloniaFact]
     public void Flex_refuses_an_empty_code_and_an_empty_sum_and_the_tab_gets_the_13_percent_row()
     {
-        var (mw, _, ws) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var (mw, _, ws, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = ws.GetIncomeTabViewModel();
         tab.SourseInfoList.Add(new SourseInfo { SourseName = "ООО Ромашка" });
         tab.SourseInfoSelectedIndex = 0;
@@ -72,7 +62,7 @@ public class IncomeDialogsTests
     [AvaloniaFact]
     public void Foreign_income_code_list_holds_only_the_foreign_codes()
     {
-        var (mw, _, ws) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var (mw, _, ws, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = ws.GetIncomeOutTabViewModel();
         tab.OpenDialogCommand.Execute(null);
         var w = Owned<IncomeCodesWindow>(mw);
@@ -93,7 +83,7 @@ public class IncomeDialogsTests
     [AvaloniaFact]
     public void Fixed_profit_of_a_CFC_is_added_once_as_code_1003_in_roubles()
     {
-        var (mw, _, ws) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var (mw, _, ws, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = ws.GetIncomeOutTabViewModel();
         tab.OpenAddItemWindowCommand.Execute(null);
         var w = Owned<AddEditIncomeOutTabView>(mw);

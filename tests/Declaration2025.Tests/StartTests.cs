@@ -32,7 +32,7 @@ public class StartTests
     [AvaloniaFact]
     public void MainWindowHoldsEveryTabWithItsViewModel()
     {
-        var (mw, vm, ws) = TestApp.StartMain();
+        var (mw, vm, ws, _) = TestApp.StartMain();
         var tabs = new (string Name, object Vm)[]
         {
             ("ConditionTab", vm.ConditionTabViewModel), ("PersonInfoTab", vm.PersonInfoTabViewModel),
@@ -100,7 +100,7 @@ public class StartTests
     [AvaloniaFact]
     public void TickingAConditionEnablesItsTab()
     {
-        var (mw, vm, ws) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var (mw, vm, ws, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         var condition = vm.ConditionTabViewModel;
         Assert.False(Tab(mw, "TabItem_IncomeOut").IsEnabled);
         Assert.False(Tab(mw, "TabItem_Enterprices").IsEnabled);
@@ -127,7 +127,7 @@ public class StartTests
     [AvaloniaFact]
     public void ConditionAndDeclarantChecksFindWhatAnEmptyDeclarationLacksAndPassAFilledOne()
     {
-        var (mw, vm, _) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         var condition = vm.ConditionTabViewModel;
         var person = vm.PersonInfoTabViewModel;
 

@@ -11,6 +11,8 @@ using Declaration2025.Views;
 using InputClasses;
 using LogicClasses;
 
+using static Declaration2025.Tests.TestApp;
+
 namespace Declaration2025.Tests;
 
 /// <summary>
@@ -19,29 +21,6 @@ namespace Declaration2025.Tests;
 /// </summary>
 public class Tabs1Tests
 {
-    private static (MainWindow Mw, MainWindowViewModel Vm, DeclarationClass Decl) Start()
-    {
-        var service = new Service();
-        var mw = App.Start(service, new WindowsService());
-        mw.Show();
-        var vm = (MainWindowViewModel)mw.DataContext!;
-        vm.ChangeDeclType(TypeDeclEnum.Simple, false);
-        return (mw, vm, service.GetCurrentDeclarationClass());
-    }
-
-    private static void Run(System.Windows.Input.ICommand command)
-    {
-        command.Execute(null);
-        Dispatcher.UIThread.RunJobs();
-    }
-
-    /// <summary>The view model of the window the last command opened over owner.</summary>
-    private static T Dialog<T>(Window owner)
-    {
-        Dispatcher.UIThread.RunJobs();
-        return (T)owner.OwnedWindows.Last(w => w.IsVisible).DataContext!;
-    }
-
     /// <summary>Answers the validation window: "Исправить" (fix) or "Пропустить" (skip).</summary>
     private static string Answer(Window owner, bool fix)
     {
@@ -55,13 +34,6 @@ public class Tabs1Tests
     private static SelectionChangedEventArgs Args() =>
         new(SelectingItemsControl.SelectionChangedEvent, Array.Empty<object>(), Array.Empty<object>());
 
-    private static SvodSum Svod(DeclarationClass decl)
-    {
-        var svod = new SvodSum();
-        svod.MakeSvodSum(decl);
-        return svod;
-    }
-
     /// <summary>Writes the 3-NDFL XML as Preview does and returns its attribute values by name.</summary>
     private static XDocument Export(DeclarationClass decl)
     {
@@ -73,7 +45,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void SourceAnd13PercentIncomeWithHeldTaxReachTheDeclarationAndSvodSum()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = vm.IncomeTabViewModel;
         Run(tab.AddSourseInfoCommand);
         var source = Dialog<AddEditSourseInfoDialogViewModel>(mw);
@@ -98,7 +70,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void CopyAndEditStayInTheSourceAndDeletingASourceTakesItsIncomes()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = vm.IncomeTabViewModel;
         tab.SourseInfoList.Add(new SourseInfo { SourseName = "Первый" });
         tab.SourseInfoList.Add(new SourseInfo { SourseName = "Второй" });
@@ -137,7 +109,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void RateIsTakenForTheDateOrTheLatestEarlierOneAndIsMissingBeforeTheFirst()
     {
-        var (mw, vm, _) = Start();
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         var tab = vm.IncomeOutTabViewModel;
         var rates = XDocument.Load(AppContext.BaseDirectory + "xml/CurrencyRates.xml").Descendants("Currency")
             .Single(c => (string?)c.Attribute("Code") == "840").Elements("TendersDateRate")
@@ -166,7 +138,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void DollarDividendIsConvertedAndItsForeignTaxCreditedUpToTheRussianTax()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         vm.ConditionTabViewModel.IsForeignCurrency = true;
         var tab = vm.IncomeOutTabViewModel;
         Run(tab.OpenAddItemWindowCommand);
@@ -193,7 +165,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void ChosenInspectionAndCitizenshipReachTheDeclarationAndTheExport()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         Run(vm.ConditionTabViewModel.SelectInspectionNumberCommand);
         var insp = Dialog<InspectionDialogViewModel>(mw);
         insp.SelectedItem = insp.InspectionList.First(i => i.StartsWith("7702 "));
@@ -217,7 +189,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void BusinessIncomeAndTwentyPercentAllowanceReachSvodSum()
     {
-        var (mw, vm, decl) = Start();
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         vm.ConditionTabViewModel.IsBusinessActivity = true;
         var tab = vm.BusinessTabViewModel;
         Run(tab.AddBusinessIncomeCommand);
@@ -240,7 +212,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void RefundTabRefusesAShortBikThenAShortAccount()
     {
-        var (mw, vm, _) = Start();
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         vm.ConditionTabViewModel.IsReturnPayment = true;
         var bank = vm.BankTabViewModel;
         (bank.BIK, bank.AccountNumber) = ("04452522", "40817810099910004312");
@@ -263,7 +235,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void DeclarantCheckRefusesAnInnWithAWrongCheckDigit()
     {
-        var (mw, vm, _) = Start();
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         var person = vm.PersonInfoTabViewModel;
         (person.DeclarantSurName, person.DeclarantName, person.DeclarantINN) = ("ИВАНОВ", "ИВАН", "500100732250");
         var fix = person.ValidateAndHandle(mw, Args());
@@ -301,7 +273,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void EducationAndLifeInsuranceCertificatesCarryTheirPeopleAndPayments()
     {
-        var (mw, vm, _) = Start();
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         vm.ConditionTabViewModel.IncpectionNumber = "7701";
         vm.ConditionTabViewModel.IsXMLSprav = true;
         Assert.True(mw.GetControl<TabItem>("TabItem_XML").IsEnabled);
@@ -339,7 +311,7 @@ public class Tabs1Tests
     [AvaloniaFact]
     public void LifeInsuranceCertificateWithoutABeneficiaryIsRefused()
     {
-        var (mw, vm, _) = Start();
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         var xml = vm.XmlTabModel;
         xml.SelectedType = 7;
         xml.Soun = "7701";

@@ -58,7 +58,7 @@ public class ToolbarTests
     [AvaloniaFact]
     public void SavedDeclarationOpensBackIntoTheTabs()
     {
-        var (mw, vm, _) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         vm.LoadDeclaration(ModelTests.Resident(), true);
         vm.PersonInfoTabViewModel.DeclarantSurName = "Петров";
         string path = TempDir() + "decl.de5";
@@ -85,7 +85,7 @@ public class ToolbarTests
     [AvaloniaFact]
     public void DamagedDe5GivesTheStructureMessage()
     {
-        var (mw, vm, _) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
         string path = TempDir() + "damaged.de5";
         File.WriteAllText(path, "{ \"PersonInfo\": { \"SurName\": ");
 
