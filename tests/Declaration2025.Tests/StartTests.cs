@@ -2,6 +2,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using Declaration2025.ViewModels;
 using Declaration2025.Views;
@@ -95,6 +96,30 @@ public class StartTests
         Assert.Equal(foreignEnabled, vm.ConditionTabViewModel.IsForeignEnabled);
         Assert.Equal(business, Tab(mw, "TabItem_Enterprices").IsEnabled);
         Assert.Equal(0, mw.FindControl<TabControl>("MenuTab")!.SelectedIndex);
+    }
+
+    [AvaloniaFact]
+    public void CreateNewWhileAnotherTabIsShownTakesTheRepresentativeChoiceBack()
+    {
+        var service = new Services.Service();
+        var ws = new Services.WindowsService();
+        var mw = App.Start(service, ws);
+        mw.Show();
+        var vm = (MainWindowViewModel)mw.DataContext!;
+        vm.ChangeDeclType(TypeDeclEnum.Simple, false);
+        var representative = ws.GetConditionTabView().GetLogicalDescendants().OfType<RadioButton>()
+            .Single(r => (string?)r.Content == "Представителем - физическим лицом");
+        representative.IsChecked = true;
+        Dispatcher.UIThread.RunJobs();
+        Assert.False(vm.ConditionTabViewModel.IsPersonally);
+        Tab(mw, "TabItem_Income").IsSelected = true;
+        Dispatcher.UIThread.RunJobs();
+
+        vm.ChangeDeclType(TypeDeclEnum.Simple, false);
+
+        Assert.True(vm.ConditionTabViewModel.IsPersonally);
+        Assert.False(vm.ConditionTabViewModel.IsFl);
+        Assert.Equal(DeclGrantingTypeEnum.Personal, service.GetCurrentDeclarationClass().DeclGrantingType);
     }
 
     [AvaloniaFact]

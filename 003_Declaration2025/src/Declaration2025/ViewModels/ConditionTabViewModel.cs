@@ -110,13 +110,11 @@ namespace Declaration2025.ViewModels
 			_isInLoad = true;
 			OKTMO = declarationClass.PersonInfo.OKTMO ?? string.Empty;
 			IsPersonally = declarationClass.DeclGrantingType == DeclGrantingTypeEnum.Personal;
-			// A representative can only be an individual, so IsFl is forced on, which also sets
+			// A representative can only be an individual, so IsFl is the other choice, set both ways:
+			// the radio group cannot clear it while the tab is not shown. True also sets
 			// DeclGrantingType to TrustFace.
-			if (!IsPersonally)
-			{
-				// Если представитель, то возможен только представитель-физ.лицо
-				IsFl = true;
-			}
+			// Если представитель, то возможен только представитель-физ.лицо
+			IsFl = !IsPersonally;
 			RepresentativeName = declarationClass.RepresentativeName ?? string.Empty;
 			RepresentativeSurName = declarationClass.RepresentativeSurName ?? string.Empty;
 			RepresentativePatronymic = declarationClass.RepresentativePatronymic ?? string.Empty;
