@@ -377,7 +377,8 @@ namespace PrintNdPdf417App
 			using MemoryStream ms = new();
 			src?.Save(ms, PagePngEncoder);
 			ms.Seek(0L, SeekOrigin.Begin);
-			return new Drawing.Bitmap(ms);
+			using Drawing.Bitmap streamed = new(ms);
+			return new Drawing.Bitmap(streamed);
 		}
 		private XImage GetPageImageForPdf(uint pageNumber)
 		{
