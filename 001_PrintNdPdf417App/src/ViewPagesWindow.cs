@@ -181,8 +181,8 @@ namespace PrintNdPdf417App
 					m.ScaleListSelectedItem = m.ScaleListAllItems[0];
 					var mod = m.ShowPageScale % 5;
 					// Rounds down to the previous multiple of 5. For example, 103 becomes 100 and
-					// 100 becomes 95.
-					m.ShowPageScale -= (uint)(mod > 0 ? mod : 5);
+					// 100 becomes 95. The result is clamped to at least 10, as with the wheel.
+					m.ShowPageScale = (uint)Math.Max(10, (int)m.ShowPageScale - (int)(mod > 0 ? mod : 5));
 					break;
 				}
 				e.Handled = true;
