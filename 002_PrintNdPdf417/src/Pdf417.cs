@@ -183,8 +183,8 @@ internal static partial class Pdf417
     
     /// <summary>
     /// Returns the prefix for barcode position i, built from a fixed page with i used as both the
-    /// index and the count. The data split is measured against this prefix because the real barcode
-    /// count n is not known until splitting ends. Values outside 1..4 throw.
+    /// index and the count. It can stand in for the real prefix while the real barcode count n is
+    /// not yet known. Values outside 1..4 throw.
     /// </summary>
     private static string Pdf417PrefixSurrogate(
         int i)
@@ -335,6 +335,7 @@ internal static partial class Pdf417
         
         var text = TextForPdf417(page);
         var images = new List<Image>();
+        if (string.IsNullOrEmpty(text)) return images;
         
         // Tries error-correction levels from L5 down to L0 and keeps the first, strongest, level
         // at which all the data fits into at most four barcodes.
@@ -354,7 +355,7 @@ internal static partial class Pdf417
                 var parameters = imageGen.Data.Pdf417[n - 1];
                 options.Dimensions = parameters.Dimensions;
                 
-                var part = GetDataPortion(writer, Pdf417PrefixSurrogate(n), data);
+                var part = GetDataPortion(writer, page.Pdf417Prefix(n, n), data);
                 if (string.IsNullOrEmpty(part.DataPart))
                 {
                     // Setting n to 5 marks the level as failed. Running through all four barcodes

@@ -27,7 +27,14 @@ public class ModelPrintTests
 
         var data = new System.Text.StringBuilder();
         for (uint i = 1; i <= processor.Document.Pages; i++)
-            Decode(processor.GenerateImage(i)).ForEach(t => data.Append(t).Append('\n'));
+        {
+            // A page's data runs on from one barcode into the next, split wherever a barcode is
+            // full. Each prefix ends in "{place}{count}{page}*{pages}|", so the barcodes are put in
+            // place order and joined, the later ones without their prefix.
+            var parts = Decode(processor.GenerateImage(i)).Where(t => t.Contains('|'))
+                .OrderBy(t => t[..t.IndexOf('*')][^(i.ToString().Length + 2)]).ToList();
+            data.Append(parts[0]).AppendJoin("", parts.Skip(1).Select(t => t[(t.IndexOf('|') + 1)..])).Append('\n');
+        }
         string all = data.ToString();
         Assert.Contains("|500100732259|", all);
         foreach (var value in new[] { "1000000.00", "600000.00", "400000.00", "52000", "130000", "78000" })
