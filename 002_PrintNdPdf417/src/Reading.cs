@@ -82,7 +82,7 @@ internal static class Reading
                         var page = PageReadFromXml(newLocation, subReader, pninfo);
                         processPage(page);
                     }
-                    else
+                    else if (!reader.IsEmptyElement)
                         location = newLocation;
                     break;
                 case System.Xml.XmlNodeType.EndElement:
@@ -199,7 +199,7 @@ internal static class Reading
                         else
                             throw new InvalidDataException($"{newLocation}. Элемент {reader.Name} должен быть вложен в элемент {Constants.PageElementName}.");
                     }
-                    else
+                    else if (!reader.IsEmptyElement)
                     {
                         location = newLocation;
                     }
@@ -331,10 +331,10 @@ internal static class Reading
 
     private static FixedNumber ReadFromXml(this FixedNumber item, XmlElementLocation location, System.Xml.XmlReader reader, PageNumberInfo pninfo)
     {
-        _ = ((Number)item).ReadFromXml(location, reader, pninfo);
-
         const string digAttrName = "digits";
         string digStr = GetRequiredAttribute(reader, location, digAttrName);
+
+        _ = ((Number)item).ReadFromXml(location, reader, pninfo);
 
         // digits must fit a byte, from 0 to 255.
         if (!byte.TryParse(digStr, out byte digits))
@@ -380,10 +380,11 @@ internal static class Reading
                                          PageNumberInfo pninfo)
     {
         _ = item.ReadFromXml(location, reader);
+        var checkAttr = reader.GetAttribute("check");
         item.Data = ReadElementContent(reader, pninfo);
 
         // The box is checked only when check is exactly "1".
-        item.Checked = reader.GetAttribute("check") is string check && check.Equals("1");
+        item.Checked = checkAttr is string check && check.Equals("1");
         return item;
     }
 
