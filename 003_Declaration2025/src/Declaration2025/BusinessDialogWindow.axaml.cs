@@ -18,23 +18,16 @@ public partial class BusinessDialogWindow : Window
         EnumComboBox.ItemsSource = new ObservableCollection<string>(["Предпринимательская", "Нотариальная", "Адвокатская", "Арбитражного управляющего", "Главы КФХ", "Оценщика", "Патентного поверенного", "Медиатора", "Иная деятельность", "Майнинг", "Торговля цифровой валютой", "Предпринимательская при отказе от дробления"]);
     }
 
-    public BusinessDialogWindow(string item)
+    public BusinessDialogWindow(ActivityTypeEnum activityType)
     {
         InitializeComponent();
 
         DataContext = this;
         EnumComboBox.ItemsSource = new ObservableCollection<string>(["Предпринимательская", "Нотариальная", "Адвокатская", "Арбитражного управляющего", "Главы КФХ", "Оценщика", "Патентного поверенного", "Медиатора", "Иная деятельность", "Майнинг", "Торговля цифровой валютой", "Предпринимательская при отказе от дробления"]);
         
-        // The first list entry found inside item wins, so list order decides between overlapping
-        // names.
-        foreach (string tmp in EnumComboBox.ItemsSource)
-        {
-            if (item.Contains(tmp, StringComparison.OrdinalIgnoreCase))
-            {
-                EnumComboBox.SelectedItem = tmp;
-                break;
-            }
-        }
+        // The list follows ActivityTypeEnum, so the stored type selects its own entry whatever
+        // text the activity is shown with.
+        EnumComboBox.SelectedIndex = (int)activityType - 1;
     }
     
     private void OnOkClick(object sender, RoutedEventArgs e)

@@ -1159,7 +1159,7 @@ public class BusinessTabViewModel : ReactiveObject
         if (BusinessIncomesStringItems.Count > 0)
         {
             var index = BusinessIncomeSelectedIndex;
-            var result = await new BusinessDialogWindow(BusinessIncomesStringItems[index]).ShowDialog<(ActivityTypeEnum, String?)>(
+            var result = await new BusinessDialogWindow(BusinessIncomes[index].ActivityType).ShowDialog<(ActivityTypeEnum, String?)>(
                 _windowService.GetMainWindow()!);
 
             if (result.Item2 != null)
