@@ -13,6 +13,7 @@ using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
 using Avalonia.Styling;
+using Avalonia.VisualTree;
 using Declaration2025.Views;
 using Declaration2025.Utilities;
 using Declaration2025.ViewModels;
@@ -698,14 +699,18 @@ public partial class IncomeOutTab : UserControl
             cb.Bind(CheckBox.IsCheckedProperty, new Avalonia.Data.Binding
             {
                 Source = ((MainWindow)((cb.DataContext as MainViewModel).Window)).DoclistXML
-                .Descendants(NodesName.IncomingOutgoingPaymentSources).ToList()[index].Attribute(NodesName.ForAddition).Value,
+                .Descendants(NodesName.IncomingOutgoingPaymentSources).ToList()[index].Attribute(NodesName.ForAddition),
                 Converter = new GridConverters.CheckBoxForAddEnabledConverter(),
                 ConverterParameter = ((MainWindow)((cb.DataContext as MainViewModel).Window)).DoclistXML,
                 Path = "Value",
                 Mode = Avalonia.Data.BindingMode.Default,
                 Priority = Avalonia.Data.BindingPriority.LocalValue
             });
-            ((Border)this.LB_PaySource.ItemTemplate.Build(null)).Child = cb;
+            if (this.LB_PaySource.ContainerFromIndex(index) is Control container
+                && container.GetVisualDescendants().OfType<Border>().FirstOrDefault(b => b.Name == "MainBorder") is Border mainBorder)
+            {
+                mainBorder.Child = cb;
+            }
 
         }
     }
@@ -759,13 +764,13 @@ public partial class IncomeOutTab : UserControl
 #if DOCLIST_XML
     public void FindSourseByIndex(MainWindow MainWindow, int index)
     {
-        // The loop runs NodesINCOutLeftCounter times and calls ItemTemplate.Build each time, so
-        // every pass builds a new Border.
+        // The loop runs NodesINCOutLeftCounter times and takes the selection mark off each shown row.
         for (int i = 0; i < (MainWindow.DataContext as MainViewModel).NodesINCOutLeftCounter; i++)
         {
-                if ((this.LB_PaySource.ItemTemplate.Build(null) as Control).Find<Border>("MainBorder") != null)
+                if (this.LB_PaySource.ContainerFromIndex(i) is Control container
+                    && container.GetVisualDescendants().OfType<Border>().FirstOrDefault(b => b.Name == "MainBorder") is Border mainBorder)
                 {
-                    (this.LB_PaySource.ItemTemplate.Build(null) as Control).Find<Border>("MainBorder").Classes.Remove("BorderTemplateForSelected");
+                    mainBorder.Classes.Remove("BorderTemplateForSelected");
                 }
             }
 
