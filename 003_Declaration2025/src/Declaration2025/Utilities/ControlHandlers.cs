@@ -191,6 +191,10 @@ public static class ControlHandlers
         if (sender is TemplatedControl control)
             control.Foreground = Brushes.Black;
 
+        // Tab and Shift+Tab only move the focus; none of the limits below applies to them.
+        if (e.PhysicalKey == PhysicalKey.Tab)
+            return;
+
         // When a maximum is set, Bef grows by one so that the check on the integer part lets one
         // more digit through; the maximum check at the end then decides. With Bef 2 and Max 100,
         // typing a third digit such as "100" is allowed and "101" is capped.
@@ -336,6 +340,10 @@ public static class ControlHandlers
         if (sender is TemplatedControl control)
             control.Foreground = Brushes.Black;
 
+        // Tab and Shift+Tab only move the focus; none of the limits below applies to them.
+        if (e.PhysicalKey == PhysicalKey.Tab)
+            return;
+
         var sep = NumberFormatInfo.CurrentInfo.NumberGroupSeparator;
         // Length is counted without group separators, so with full = 9 the value "123 456 789"
         // already blocks a tenth digit.
@@ -396,6 +404,10 @@ public static class ControlHandlers
         if (sender is TemplatedControl control)
             control.Foreground = Brushes.Black;
 
+        // Tab and Shift+Tab only move the focus; none of the limits below applies to them.
+        if (e.PhysicalKey == PhysicalKey.Tab)
+            return;
+
         // Length here includes the colons, so full limits the whole text, not only the digits.
         if (val.Length >= full) // ограничваем ввод приему кол-ва цифр
         {
@@ -442,6 +454,10 @@ public static class ControlHandlers
         if (sender is TemplatedControl control)
             control.Foreground = Brushes.Black;
 
+        // Tab and Shift+Tab only move the focus; none of the limits below applies to them.
+        if (e.PhysicalKey == PhysicalKey.Tab)
+            return;
+
         var id = val.Length;
         var ind = tb.CaretIndex;
 
@@ -486,6 +502,10 @@ public static class ControlHandlers
 
         if (sender is TemplatedControl control)
             control.Foreground = Brushes.Black;
+
+        // Tab and Shift+Tab only move the focus; none of the limits below applies to them.
+        if (e.PhysicalKey == PhysicalKey.Tab)
+            return;
 
         if (tb == null) return;
 
@@ -536,6 +556,10 @@ public static class ControlHandlers
 
         if (sender is TemplatedControl control)
             control.Foreground = Brushes.Black;
+
+        // Tab and Shift+Tab only move the focus; none of the limits below applies to them.
+        if (e.PhysicalKey == PhysicalKey.Tab)
+            return;
 
         string val = tb?.Text ?? "" ?? "";
         var valLen = val.Length;
