@@ -17,11 +17,11 @@ public class DeclaretionConverter : JsonConverter<DeclarationClass>
 
     public override void Write(Utf8JsonWriter writer, DeclarationClass value, JsonSerializerOptions options)
     {
-        // Opens a property named "DeclarationClass"; this form needs the writer to already be
-        // inside an object, and no matching end call is written here.
-        writer.WriteStartObject("DeclarationClass");
+        // Opens the object for this value; it is closed after the fields are written.
+        writer.WriteStartObject();
         writer.WriteString("InspectionNumber", value.InspectionNumber.ToString());
         // NumberDeclVersion is written as its integer value.
         writer.WriteNumber("NumberDeclVersion", (int)value.NumberDeclVersion);
+        writer.WriteEndObject();
     }
 }
