@@ -1173,6 +1173,14 @@ public class BusinessTabViewModel : ReactiveObject
                 };
 
                 BusinessIncomesStringItems[index] = result.Item2;
+
+                IsNormVisible = result.Item1 == ActivityTypeEnum.Predp 
+                                || result.Item1 == ActivityTypeEnum.Fermer
+                                || result.Item1 == ActivityTypeEnum.NoFrac
+                                || result.Item1 == ActivityTypeEnum.ValuteTrade
+                                || result.Item1 == ActivityTypeEnum.Mining;
+                if (!IsNormVisible && IsNorm)
+                    IsNorm = false;
             }
         }
     }
@@ -1596,6 +1604,7 @@ public class BusinessTabViewModel : ReactiveObject
         
         BusinessIncomes.Clear();
         BusinessIncomesStringItems.Clear();
+        _businessIncomeSelectedIndex = 0;
         
         // This swaps the collection reference, and the property does not raise a change notice for
         // it.
@@ -1617,6 +1626,7 @@ public class BusinessTabViewModel : ReactiveObject
         IsKFH = declaration.Business.IsKFH;
         
         AddToListStringItems(BusinessIncomes);
+        this.RaisePropertyChanged(nameof(BusinessIncomeSelectedIndex));
         // LoadBusinessIncome does nothing on an empty list, so index 0 is only read when at least
         // one entry exists.
         LoadBusinessIncome(0);
