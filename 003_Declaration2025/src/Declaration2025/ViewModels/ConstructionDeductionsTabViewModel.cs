@@ -546,7 +546,7 @@ namespace Declaration2025.ViewModels
         /// </summary>
         private async void EditConstructionItem()
         {
-            if (SelectedConstructionItem != null)
+            if (SelectedConstructionItem != null && SelectedConstructionIndex < ConstructionItems.Count)
             {
                 int count = 0;
                 //Проверяем объекты уже введенные пользователем:
@@ -658,7 +658,7 @@ namespace Declaration2025.ViewModels
         /// </summary>
         private void DeleteConstructionItem()
         {
-            if (SelectedConstructionItem != null)
+            if (SelectedConstructionItem != null && SelectedConstructionIndex < ConstructionItems.Count)
             {
                 var index = SelectedConstructionIndex;
                 ConstructionItems.RemoveAt(index);
