@@ -73,9 +73,12 @@ namespace Declaration2025.ViewModels.DialogViewModels
             _beneINN = bene.Beneficiary.INN;
             _beneDateOfBirthday = bene.Beneficiary.DateOfBirthday;
             _beneCodeDoc = bene.Beneficiary.CodeDoc;
+            _beneSerNumEnabled = !string.IsNullOrWhiteSpace(_beneCodeDoc);
             _beneDateDoc = bene.Beneficiary.DateDoc;
             _beneSerNumDoc = bene.Beneficiary.SerNumDoc;
-            _beneWater= "";
+            // The series and number mask of the stored document code, as SelectDUL sets it.
+            _beneWater = new XmlDataLoader().LoadDULFromXML("Declaration2025.Res.SpDUL.xml")
+                .FirstOrDefault(l => l.StartsWith(_beneCodeDoc + " "))?.Split('$')[1] ?? "";
             _paymentItems = [];
             Payments = [];
             Payments = bene.PaymentObjectsList;
