@@ -220,9 +220,8 @@ public class AddEditChildInfoViewModel:ReactiveObject
     }
 
     /// <summary>
-    /// Each radio setter writes its enum whether the value is true or false. The stored choice is
-    /// therefore whichever setter in the group ran last, and the order in which a group unchecks
-    /// and checks its buttons decides the result.
+    /// Each radio setter writes its enum only when the value is true. The stored choice is
+    /// therefore the checked option, whatever order the group unchecks and checks its buttons in.
     /// </summary>
     public bool IsFirst
     {
@@ -230,7 +229,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isFirst, value);
-            _childNum = InputClasses.ChildNum.First;
+            if (value) _childNum = InputClasses.ChildNum.First;
         }
     } 
     public bool IsSecond
@@ -239,7 +238,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isSecond, value);
-            _childNum = InputClasses.ChildNum.Second;
+            if (value) _childNum = InputClasses.ChildNum.Second;
         }
     } 
     public bool IsThird
@@ -248,7 +247,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isThird, value);
-            _childNum = InputClasses.ChildNum.Third;
+            if (value) _childNum = InputClasses.ChildNum.Third;
         }
     } 
     
@@ -479,7 +478,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isNone, value);
-            _ct = InputClasses.ChildType.None;
+            if (value) _ct = InputClasses.ChildType.None;
             IsOpek=false;
             IsOpekVisible = !value;
             IsVisibleDif = !value;
@@ -495,7 +494,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isInvalid, value);
-            _ct = InputClasses.ChildType.Invalid;
+            if (value) _ct = InputClasses.ChildType.Invalid;
             IsOpekVisible = value;
             IsVisibleDif = !value;
         }
@@ -510,7 +509,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isDif, value);
-                _ct = InputClasses.ChildType.Dif;
+                if (value) _ct = InputClasses.ChildType.Dif;
 
                 IsOpekVisible = value;
                 IsVisibleDif = value;
@@ -533,7 +532,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isYear, value);
-                _cp = InputClasses.ChildPeriod.Year;
+                if (value) _cp = InputClasses.ChildPeriod.Year;
                 IsVisibleDif0 = !value;
         }
     } 
@@ -544,7 +543,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isDif0, value);
-            _cp = InputClasses.ChildPeriod.Dif0;
+            if (value) _cp = InputClasses.ChildPeriod.Dif0;
 
             IsVisibleDif0 = value;
         }
@@ -566,7 +565,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isSimple, value);
-                _pt = InputClasses.ParentType.Simple;
+                if (value) _pt = InputClasses.ParentType.Simple;
                 IsVisibleDif2 = !value;
         }
     } 
@@ -577,7 +576,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isAlone, value);
-                _pt = InputClasses.ParentType.Alone;
+                if (value) _pt = InputClasses.ParentType.Alone;
                 IsVisibleDif2 = !value;
         }
     } 
@@ -588,7 +587,7 @@ public class AddEditChildInfoViewModel:ReactiveObject
         set
         {
             this.RaiseAndSetIfChanged(ref _isDif2, value);
-            _pt = InputClasses.ParentType.Dif2;
+            if (value) _pt = InputClasses.ParentType.Dif2;
 
             IsVisibleDif2 = value;
         }
