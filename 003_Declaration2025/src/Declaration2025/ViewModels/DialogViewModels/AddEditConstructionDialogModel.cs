@@ -502,12 +502,14 @@ namespace Declaration2025.ViewModels.DialogViewModels
                 }
                 else
                 {
-                    // Going back to the first list, only index 5 is remapped (to 7). Any other
-                    // index is kept as it is.
+                    // Going back to the first list, indexes 4 and 5 are remapped (to 6 and 7). Any
+                    // other index is kept as it is.
                     ddd.ItemsSource = ComboBoxObjectNameItems1;
                     ComboBoxObjectNameItems3.AddRange(ComboBoxObjectNameItems1);
                     if (a == 5)
                         ddd.SelectedIndex = 7;
+                    else if (a == 4)
+                        ddd.SelectedIndex = 6;
                 }
             }
         }
@@ -574,6 +576,7 @@ namespace Declaration2025.ViewModels.DialogViewModels
                     case 7: if (!_isInvestment) _selectedObjectName = 6; else _selectedObjectName = 4; break;
                     case 8: if (!_isInvestment) _selectedObjectName = 7; else _selectedObjectName = 5; break;
                 }
+                EnableHouse = _selectedObjectName == 1 | _selectedObjectName == 6;
             }
         }
 
