@@ -66,7 +66,7 @@ namespace Declaration2025.ViewModels.DialogViewModels
                 if (!skip)
                 {
                     this.RaiseAndSetIfChanged(ref _selectedItem, value);
-                    SelectedText = value.Name;
+                    SelectedText = value?.Name;
                 }
             }
         } // Выбранный элемент ComboBox
