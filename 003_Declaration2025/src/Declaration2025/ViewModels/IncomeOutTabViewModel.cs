@@ -680,9 +680,11 @@ public class IncomeOutTabViewModel : ReactiveObject
                 FinReport = false;
                 break;
             case KIKIncomeTypeEnum.FinReport: // Для КИК уменьшена налоговая база на сумму убытка финансового результата
+                RFOrgRules = false;
                 FinReport = true;
                 break;
             case KIKIncomeTypeEnum.RFOrgRules:// Для КИК уменьшена налоговая база на сумму отрицательного финансового результата
+                FinReport = false;
                 RFOrgRules = true;
                 break;
         }
@@ -872,6 +874,7 @@ public class IncomeOutTabViewModel : ReactiveObject
         {
             SelectedCode = income.Code;
             CurrentSumForeign = null;
+            AuthStav = null;
             EnableDeduction = income.HasDeduct ? true : false;
             EnableControlIncomeSum = income.Code.Length > 1;
             IsTaxRate = income.Code == "4800";
@@ -992,6 +995,7 @@ public class IncomeOutTabViewModel : ReactiveObject
                         CurrencyExchange = CurrencyIncomes[index].CurrencyExchange,
                         CurrencyExchangeHoldDate = CurrencyIncomes[index].CurrencyExchangeHoldDate,
                         TaxCurrencySum = CurrencyIncomes[index].TaxCurrencySum,
+                        TaxRoubleSum = CurrencyIncomes[index].TaxRoubleSum,
                         KIKIncomeType = CurrencyIncomes[index].KIKIncomeType,
                         TaxKIKHoldRF = CurrencyIncomes[index].TaxKIKHoldRF,
                         KIKNum = CurrencyIncomes[index].KIKNum,
@@ -1128,9 +1132,11 @@ public class IncomeOutTabViewModel : ReactiveObject
 
     public void LoadToView(DeclarationClass declaration)
     {
-        // Replaces the whole list; the first entry is loaded directly without going through
-        // SelectedIndex, so nothing is saved over it.
+        // Replaces the whole list; the index is set back to the first entry, which is loaded
+        // directly without going through SelectedIndex, so nothing is saved over it.
+        _selectedIndex = 0;
         CurrencyIncomes = declaration.CurrencyIncomeList;
+        this.RaisePropertyChanged(nameof(SelectedIndex));
         EnableControls = CurrencyIncomes.Count != 0;
         if (CurrencyIncomes.Count > 0)
         {
