@@ -47,6 +47,7 @@ namespace Declaration2025.ViewModels
         /// </summary>
         public void LoadToView(DeclarationClass declaration)
         {
+            _declaration = declaration;
             EnableIIS = declaration.IsInvestmentDeducts;
             if (EnableIIS)
             {
@@ -71,9 +72,6 @@ namespace Declaration2025.ViewModels
                     }
                 }
             }
-            // This is assigned last, so the setters above write into the previous declaration
-            // object.
-            _declaration = declaration;
         }
         /// <summary>
         /// Only the sum of account contributions is checked, against 400 000. For example,
@@ -292,7 +290,7 @@ namespace Declaration2025.ViewModels
         }
         private async void EditIISItem()
         {
-            if (SelectedIISItem != null)
+            if (SelectedIISItem != null && _selectedIISIndex < IISItems.Count)
             {
                 var dialog = new AddEditIISDialogWindow();
                 // The index is read before the await, so the result is written back to the
@@ -311,7 +309,7 @@ namespace Declaration2025.ViewModels
         private void DeleteIISItem()
         {
 
-            if (SelectedIISItem != null)
+            if (SelectedIISItem != null && SelectedIISIndex < IISItems.Count)
             {
                 int i = SelectedIISIndex;
                 IISItems.RemoveAt(i);
