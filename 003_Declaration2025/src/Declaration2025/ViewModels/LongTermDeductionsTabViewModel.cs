@@ -288,7 +288,7 @@ namespace Declaration2025.ViewModels
         }
         private async void EditIISNItem()
         {
-            if (SelectedIISNItem != null)
+            if (SelectedIISNItem != null && _selectedIISNIndex < IISNItems.Count)
             {
                 var dialog = new AddEditIISDialogWindow();
                 // The index is captured before the dialog is awaited, so the result replaces the
@@ -306,7 +306,7 @@ namespace Declaration2025.ViewModels
         private void DeleteIISNItem()
         {
 
-            if (SelectedIISNItem != null)
+            if (SelectedIISNItem != null && SelectedIISNIndex < IISNItems.Count)
             {
                 int i = SelectedIISNIndex;
                 IISNItems.RemoveAt(i);
@@ -333,7 +333,7 @@ namespace Declaration2025.ViewModels
         }
         private async void EditLongTermItem()
         {
-            if (SelectedLongTermItem != null)
+            if (SelectedLongTermItem != null && _selectedLongTermIndex < LongTermItems.Count)
             {
                 var dialog = new AddEditLongTermDialogWindow();
                 // The index is captured before the await, and a null result means the dialog was
@@ -350,7 +350,7 @@ namespace Declaration2025.ViewModels
         }
         private void DeleteLongTermItem()
         {
-            if (SelectedLongTermItem != null)
+            if (SelectedLongTermItem != null && SelectedLongTermIndex < LongTermItems.Count)
             {
                 int i = SelectedLongTermIndex;
                 LongTermItems.RemoveAt(i);
