@@ -251,8 +251,10 @@ namespace Declaration2025.ViewModels
         {
             _WindowService.GetMainWindow().Title = "Декларация 2025";
         }
+        public bool IsSaved { get; private set; }
         public async Task SaveFileAsync()
         {
+            IsSaved = false;
             // The same object that is later serialized. SaveContentSet and the Save* calls below
             // write the current UI state into it first.
             DeclarationClass declaration = _service.GetCurrentDeclarationClass();
@@ -293,6 +295,7 @@ namespace Declaration2025.ViewModels
                         // The title changes only after a successful write, so a failed save keeps
                         // the old title.
                         ChangeTitle(Path.GetFileNameWithoutExtension(result));
+                        IsSaved = true;
                     }
                     catch
                     {
@@ -548,12 +551,13 @@ namespace Declaration2025.ViewModels
                 messageWindow.SP_Message.IsVisible = true;
                 await messageWindow
                 .ShowDialog<bool?>(_WindowService.GetMainWindow()!);
-                // Yes saves and then goes on to create a new declaration. Cancel aborts. Any other
+                // Yes saves and goes on to create a new declaration only if the save succeeded. Cancel aborts. Any other
                 // result goes on without saving.
                 switch (messageWindow.Result)
                 {
                     case ValidateDialogWindow.ResultEnum.Yes:
                     await SaveFileAsync();
+                    if (!IsSaved) { return; }
                     break;
                     case ValidateDialogWindow.ResultEnum.Cancel:
                         return;   // выходим без создания новой декларации

@@ -168,9 +168,10 @@ public partial class MainWindow : Window
             {
                 case ValidateDialogWindow.ResultEnum.Yes:
                     // Saving is awaited before Close(), so the window stays open until the file is
-                    // written; if SaveFileAsync throws, Close_Accepted stays false and the window
-                    // stays open.
+                    // written; if it was not saved (the dialog cancelled or the write failed),
+                    // Close_Accepted stays false and the window stays open.
                     await _windowService.GetMainWindowViewModel().SaveFileAsync();
+                    if (!_windowService.GetMainWindowViewModel().IsSaved) return;
                     Close_Accepted = true;
                     Close();
                     break;
