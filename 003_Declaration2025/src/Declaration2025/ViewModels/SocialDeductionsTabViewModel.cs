@@ -631,6 +631,8 @@ namespace Declaration2025.ViewModels
             SimplePensionSum = null;
             SimplifiedDeductSum = null;
             SimplifiedReturnSum = null;
+            SimplifiedOver150DeductSum = null;
+            SimplifiedOver150ReturnSum = null;
             PhysicalAndWellnessSum = null;
             QualificationSum = null;
             MedicamentSum = null;
@@ -689,7 +691,7 @@ namespace Declaration2025.ViewModels
 
         private async void EditChildItem()
         {
-            if (SelectedChildItem != null)
+            if (SelectedChildItem != null && _selectedChildIndex < _childSum!.Count)
             {
                 var dialog = new Views.Dialogs.AddEditChildEducationSumDialogWindow();
                 // The index is captured before the dialog opens, so the result goes to the item
@@ -713,7 +715,7 @@ namespace Declaration2025.ViewModels
 
         private async void EditContractItem()
         {
-            if (SelectedContractItem != null)
+            if (SelectedContractItem != null && _selectedContractIndex < _contract!.Count)
             {
                 var dialog = new Views.Dialogs.AddEditContractDialogWindow();
                 var index = _selectedContractIndex;
@@ -734,7 +736,7 @@ namespace Declaration2025.ViewModels
 
         private void DeleteChildItem()
         {
-            if (SelectedChildItem != null)
+            if (SelectedChildItem != null && SelectedChildIndex < ChildItems.Count)
             {
                 var index = SelectedChildIndex;
 
@@ -750,7 +752,7 @@ namespace Declaration2025.ViewModels
 
         private void DeleteContractItem()
         {
-            if (SelectedContractItem != null)
+            if (SelectedContractItem != null && SelectedContractIndex < ContractItems.Count)
             {
                 var index = SelectedContractIndex;
 
