@@ -97,7 +97,7 @@ public class StandartDeductionsTabViewModel: ReactiveObject
     /// </summary>
     private void DeleteChildItem()
     {
-        if (SelectedChildItem != null)
+        if (SelectedChildItem != null && SelectedChildIndex < ChildItems.Count)
         {
             int index = SelectedChildIndex;
             ChildItems.RemoveAt(index);
@@ -118,7 +118,7 @@ public class StandartDeductionsTabViewModel: ReactiveObject
     /// </summary>
     private async void EditChildItem()
     {
-        if (SelectedChildItem != null)
+        if (SelectedChildItem != null && _selectedChildIndex < ChildItems.Count)
         {
             AddEditChildInfo addEditChildInfo = new AddEditChildInfo();
 
@@ -707,26 +707,25 @@ public class StandartDeductionsTabViewModel: ReactiveObject
     }
     
     /// <summary>
-    /// Every radio setter writes its Deduct218 value whatever the new bool is, so a setter called
-    /// with false, for example when the group unchecks it, still overwrites the stored type. Only
-    /// the order in which they are called decides the final value.
+    /// Every radio setter writes its Deduct218 value only when the new bool is true, so a setter
+    /// called with false, for example when the group unchecks it, leaves the stored type as it is.
     /// </summary>
     public bool IsNone
     {
         get { return _isNone; }
-        set { this.RaiseAndSetIfChanged(ref _isNone, value); _declaration.StandartDeduct.Deduct218 = Deduct218.None; IsVisibleDif = false; }
+        set { this.RaiseAndSetIfChanged(ref _isNone, value); if (value) { _declaration.StandartDeduct.Deduct218 = Deduct218.None; IsVisibleDif = false; } }
     }
 
     public bool Is104
     {
         get { return _is104; }
-        set { this.RaiseAndSetIfChanged(ref _is104, value); _declaration.StandartDeduct.Deduct218 = Deduct218.Is104; IsVisibleDif = false; }
+        set { this.RaiseAndSetIfChanged(ref _is104, value); if (value) { _declaration.StandartDeduct.Deduct218 = Deduct218.Is104; IsVisibleDif = false; } }
     }
 
     public bool Is105
     {
         get { return _is105; }
-        set { this.RaiseAndSetIfChanged(ref _is105, value); _declaration.StandartDeduct.Deduct218 = Deduct218.Is105; IsVisibleDif = false; }
+        set { this.RaiseAndSetIfChanged(ref _is105, value); if (value) { _declaration.StandartDeduct.Deduct218 = Deduct218.Is105; IsVisibleDif = false; } }
     }
 
     
@@ -734,7 +733,7 @@ public class StandartDeductionsTabViewModel: ReactiveObject
     {
         get { return _isDif; }
         // Only the Dif option shows the per-month choices.
-        set { this.RaiseAndSetIfChanged(ref _isDif, value);  _declaration.StandartDeduct.Deduct218 = Deduct218.Dif;  IsVisibleDif = true;}
+        set { this.RaiseAndSetIfChanged(ref _isDif, value);  if (value) { _declaration.StandartDeduct.Deduct218 = Deduct218.Dif;  IsVisibleDif = true; } }
     }
     
     public bool IsVisibleDif
