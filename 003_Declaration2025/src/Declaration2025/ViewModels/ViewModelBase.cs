@@ -8,7 +8,7 @@ namespace Declaration2025.ViewModels;
 /// Minimal INotifyPropertyChanged-style base. Set raises PropertyChanged only when the value
 /// actually changes.
 /// </summary>
-public class ViewModelBase
+public class ViewModelBase : INotifyPropertyChanged
 {    
     public event PropertyChangedEventHandler? PropertyChanged;
 
