@@ -805,6 +805,7 @@ namespace Declaration2025.ViewModels
                 else
                 {
                     _sprav.BeneObjectsList.Clear();
+                    BeneItems?.Clear();
                 }
             }
         }
