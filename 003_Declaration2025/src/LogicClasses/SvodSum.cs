@@ -447,6 +447,8 @@ namespace LogicClasses
             Agent_Vych_ost = 0; //остаток вычетов на работодателем
             Upr_Vych_ost = 0; //остаток вычетов через ВнВ
             Upr_Vozvr_ost = 0; //остаток вычетов через ВнВ
+            // Section 1 rows add up across its MakeList calls, so they start empty on every build.
+            svodSumR1.ListP1.Clear();
         }
 
         /// <summary>

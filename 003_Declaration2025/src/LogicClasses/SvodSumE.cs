@@ -1417,9 +1417,12 @@ namespace LogicClasses {
         /// Сброс суммы вычетов
         /// </summary>
         void Reset() {
-            // Resets the yearly totals and the recount flag. The quarterly sums SumST_kv1..4 are
-            // not set here.
+            // Resets the yearly totals, the quarterly sums SumST_kv1..4 and the recount flag.
             IsRecount = false;
+            SumST_kv1 = decimal.Zero;
+            SumST_kv2 = decimal.Zero;
+            SumST_kv3 = decimal.Zero;
+            SumST_kv4 = decimal.Zero;
             SumStandVych2_1 = decimal.Zero;
             SumStandVych2_2 = decimal.Zero;
             SumStandVych2_2dot1 = decimal.Zero;

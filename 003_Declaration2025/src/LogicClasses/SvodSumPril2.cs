@@ -83,12 +83,14 @@ namespace LogicClasses
         }
 
         /// <summary>
-        /// Builds one record per foreign income entry, then accumulates the per-type totals. Totals
-        /// are never reset here, so a second call on the same instance adds to the earlier sums and
-        /// appends duplicate records.
+        /// Builds one record per foreign income entry, then accumulates the per-type totals. The
+        /// records and totals are reset first, so a second call on the same instance starts from
+        /// zero.
         /// </summary>
         public void MakeList_Step1(ObservableCollection<CurrencyIncome> curIncomes)
         {
+            SpisDoh.Clear();
+            Reset();
             foreach (var cur in curIncomes)
             {
                 bmPril2Rec r = new bmPril2Rec();
