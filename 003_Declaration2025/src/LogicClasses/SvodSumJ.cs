@@ -1582,7 +1582,7 @@ namespace LogicClasses
                         case "1544":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_11 += inc.IncomeSum;
+                                Doh_11 += inc.IncomeRoubleSum;
                                 if (inc.SubtractCod == "225" || inc.SubtractCod == "253")
                                 {
                                     Rash_12 += inc.SubtractSum;
@@ -1597,14 +1597,14 @@ namespace LogicClasses
                         case "1549":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_21 += inc.IncomeSum;
+                                Doh_21 += inc.IncomeRoubleSum;
                                 Rash_22 += inc.SubtractSum;
                             }
                             break;
                         case "1545":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_31 += inc.IncomeSum;
+                                Doh_31 += inc.IncomeRoubleSum;
                                 if (inc.SubtractCod == "226" || inc.SubtractCod == "253")
                                 {
                                     Rash_32 += inc.SubtractSum;
@@ -1618,49 +1618,49 @@ namespace LogicClasses
                         case "1546":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_41 += inc.IncomeSum;
+                                Doh_41 += inc.IncomeRoubleSum;
                                 Rash_42 += inc.SubtractSum;
                             }
                             break;
                         case "1548":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_51 += inc.IncomeSum;
+                                Doh_51 += inc.IncomeRoubleSum;
                                 Rash_52 += inc.SubtractSum;
                             }
                             break;
                         case "1547":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_61 += inc.IncomeSum;
+                                Doh_61 += inc.IncomeRoubleSum;
                                 Rash_62 += inc.SubtractSum;
                             }
                             break;
                         case "1551":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_7_o += inc.IncomeSum;
+                                Doh_7_o += inc.IncomeRoubleSum;
                                 Rash_7_o += inc.SubtractSum;
                             }
                             break;
                         case "9551":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_7_n += inc.IncomeSum;
+                                Doh_7_n += inc.IncomeRoubleSum;
                                 Rash_7_n += inc.SubtractSum;
                             }
                             break;
                         case "1552":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_8_o += inc.IncomeSum;
+                                Doh_8_o += inc.IncomeRoubleSum;
                                 Rash_8_o += inc.SubtractSum;
                             }
                             break;
                         case "9552":
                             if (inc.SubtractCod != "0" && inc.SubtractCod != "")
                             {
-                                Doh_8_n += inc.IncomeSum;
+                                Doh_8_n += inc.IncomeRoubleSum;
                                 Rash_8_n += inc.SubtractSum;
                             }
                             break;
