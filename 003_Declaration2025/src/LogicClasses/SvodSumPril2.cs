@@ -345,6 +345,7 @@ namespace LogicClasses
                     case "019":
                     case "039": Zach_V19 += s.N170_SumNalPodlZach; break;
                     case "022": Zach_V22 += s.N170_SumNalPodlZach; break;
+                    case "024": Zach_V24 += s.N170_SumNalPodlZach; break;
                     // Isch_V25 keeps the computed tax for type 025, alongside the credited amount.
                     case "025": Zach_V25 += s.N170_SumNalPodlZach; Isch_V25 += s.N160_SumNalIschislRF; break;
                     case "027": Zach_V027 += s.N170_SumNalPodlZach; break;
