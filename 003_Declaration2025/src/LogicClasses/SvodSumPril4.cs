@@ -540,11 +540,11 @@ public class SvodSumPril4
                         break;
                     case "2792":
                     case "2793":
-                        // For foreign-currency income, S105 takes the rouble income amount, not
-                        // SubtractSum. The final line of the method still limits it by Doh105 and
+                        // For foreign-currency income, S105 takes SubtractSum and Doh105 takes the
+                        // rouble income amount. The final line of the method still limits it by Doh105 and
                         // the other caps.
                         if (inc.SubtractCod == "513" | inc.SubtractCod == "514")
-                            S105 += inc.IncomeRoubleSum;
+                            S105 += inc.SubtractSum;
                         Doh105 += inc.IncomeRoubleSum;
                         break;
                 }
