@@ -551,6 +551,8 @@ namespace LogicClasses
             this.S71 = decimal.Zero;
             this.S80 = decimal.Zero;
             this.S90 = decimal.Zero;
+            this.S90_25 = decimal.Zero;
+            this.S90_30 = decimal.Zero;
             this.S100 = decimal.Zero;
             this.S105 = decimal.Zero;
             this.S110 = decimal.Zero;
