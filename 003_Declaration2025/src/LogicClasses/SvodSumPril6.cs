@@ -42,9 +42,8 @@ namespace LogicClasses
         public decimal N160_to_10 { set; get; }
         public decimal N160_to_18 { set; get; }
         /// <summary>
-        /// Reset zeroes every total but Norm120_to_10 and Norm120_to_031, and MakeList adds into
-        /// those two with +=, so calling MakeList again on the same instance keeps their earlier
-        /// sums.
+        /// Reset zeroes every total, including Norm120_to_10 and Norm120_to_031, so calling
+        /// MakeList again on the same instance starts from zero.
         /// </summary>
         private void Reset()
         {
@@ -66,6 +65,8 @@ namespace LogicClasses
             N120 = 0;
             N130 = 0;
             Norm120 = 0;
+            Norm120_to_10 = 0;
+            Norm120_to_031 = 0;
             N120_to_10 = 0;
             N120_to_031 = 0;            
             Norm130 = 0;
