@@ -810,9 +810,8 @@ namespace LogicClasses
                 }
                 BasaUnder = System.Math.Max(0, BasaUnder - BaseForBsed);
                 BaseForBsed = System.Math.Max(0, sv.svodSumPril1.Sum_V032 + sv.svodSumPril2.Sum_V032 - sv.svodSumPril4.S105 - sv.svodSumJ.Rash_12_513514);
-                // Kind 032's tax due also subtracts the kind 1 withholding and credits, not its
-                // own.
-                BaseForNature = System.Math.Max(0, decimal.Round((decimal)0.13 * System.Math.Min(BasaUnder, BaseForBsed) + (decimal)0.15 * System.Math.Max(0, BaseForBsed - BasaUnder) - sv.svodSumPril1.Ud_V1 - sv.svodSumPril2.Zach_V1 - sv.svodSumPril4.N0_to_1, System.MidpointRounding.AwayFromZero));
+                // Kind 032's tax due subtracts its own withholding and credits.
+                BaseForNature = System.Math.Max(0, decimal.Round((decimal)0.13 * System.Math.Min(BasaUnder, BaseForBsed) + (decimal)0.15 * System.Math.Max(0, BaseForBsed - BasaUnder) - sv.svodSumPril1.Ud_V032 - sv.svodSumPril2.Zach_V032, System.MidpointRounding.AwayFromZero));
                 if (BaseForNature > 0)
                 {
                     Uplata_KBK_224 = System.Math.Min(Sum, BaseForNature);
