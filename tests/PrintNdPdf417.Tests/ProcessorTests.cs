@@ -84,6 +84,23 @@ public sealed class ProcessorTests : IDisposable
         Assert.False(Directory.Exists(Path.GetDirectoryName(path)));
     }
 
+    [Fact]
+    public void PageDataSplitOverTwoBarcodes_OnPageTenOfTwelve_ReadsBackWhole()
+    {
+        var page = new Printable.Page(10, Codes[0], "5F1C2A3B4D5E6F708192A3B4C5D6E7F8", new Document("", "", "1151020", "5.21000_01", true, 12));
+        var items = Enumerable.Repeat("ABCDEFGHJKLM", 14).ToList();
+        items.ForEach(text => page.Add(new Printable.Number { FormPdf417 = true, Text = text }));
+
+        using var image = Drawing.GenerateImage(page);
+
+        var parts = Decode(image).Where(t => t.Contains('|')).ToList();
+        var first = Assert.Single(parts, t => t.StartsWith("11510205.21000_01"));
+        var second = Assert.Single(parts, t => t != first);
+        Assert.Contains("1210*12|", first);
+        Assert.StartsWith("c5d6e7f82210*12|", second);
+        Assert.Equal(string.Join("|", items), first[(first.IndexOf('|') + 1)..] + second[(second.IndexOf('|') + 1)..]);
+    }
+
     private static List<string> Decode(Image image)
     {
         using var grey = image.CloneAs<L8>();

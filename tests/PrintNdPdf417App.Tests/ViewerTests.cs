@@ -57,6 +57,12 @@ public class ViewerTests
 
         window.FindControl<ComboBox>("ScalePage")!.SelectedItem = vm.ScaleListAllItems.OfType<FittingScale>().Single(s => s.Value == Fitting.FitWhole);
         Assert.True(vm.ShowPageWidth <= window.FindControl<ScrollViewer>("CurrentPageView")!.Bounds.Width && vm.ShowPageHeight <= window.FindControl<ScrollViewer>("CurrentPageView")!.Bounds.Height);
+
+        window.FindControl<ComboBox>("ScalePage")!.SelectedItem = vm.ScaleListAllItems.OfType<NumericScale>().Single(s => s.Value == 10);
+        for (int i = 0; i < 3; i++)
+            window.KeyPress(Key.OemMinus, RawInputModifiers.Control, PhysicalKey.Minus, "-");
+        Assert.Equal(10u, vm.ShowPageScale);
+        Assert.Equal((int)(vm.OriginalPageWidth / 10), vm.ShowPageWidth);
         window.Close();
     }
 
