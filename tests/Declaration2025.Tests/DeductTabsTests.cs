@@ -19,6 +19,14 @@ namespace Declaration2025.Tests;
 /// </summary>
 public class DeductTabsTests
 {
+    /// <summary>Selects the deductions tab, then its sub-tab, as the user's clicks do.</summary>
+    private static void ShowDeductTab(MainWindow mw, string name)
+    {
+        mw.FindControl<TabItem>("TabItem_PayOut")!.IsSelected = true;
+        mw.FindControl<TabItem>(name)!.IsSelected = true;
+        Dispatcher.UIThread.RunJobs();
+    }
+
     [AvaloniaFact]
     public void PropertyObjectsShareTheTwoMillionLimit()
     {
@@ -61,6 +69,13 @@ public class DeductTabsTests
         Assert.Equal(150_000m, p5.S180);
         Assert.Equal(300_000m, p5.S110);
         Assert.Equal(110_000m, p5.S100);
+
+        tab.SimplifiedOver150DeductSum = 10_000m;
+        tab.SimplifiedOver150ReturnSum = 1_300m;
+        tab.EnableControls = false;
+        p5 = Svod(decl).svodSumPril5;
+        Assert.Equal(0m, p5.S182);
+        Assert.Equal(0m, p5.S_Vozv);
     }
 
     [AvaloniaFact]
@@ -134,5 +149,103 @@ public class DeductTabsTests
         Assert.Equal(2, tab.LongTermItems.Count);
         Assert.Contains("500 000", tab.Validate());
         Assert.Equal(500_000m, Svod(decl).svodSumPril5.S280);
+    }
+
+    [AvaloniaFact]
+    public void OpenedStandardTypeSurvivesShowingTheTab()
+    {
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var opened = new DeclarationClass { DeclType = TypeDeclEnum.Simple, IsStandartDeducts = true };
+        opened.StandartDeduct.Deduct218 = Deduct218.Is105;
+        var work = new SourseInfo { IsPrimaryWork = true };
+        for (byte m = 1; m <= 12; m++)
+            work.Income13List.Add(new Income13 { IncomeCod = "2000", IncomeSum = 40_000m, Month = m });
+        opened.SourseInfoList.Add(work);
+        vm.LoadDeclaration(opened, true);
+
+        ShowDeductTab(mw, "TabItem_Standart");
+
+        Assert.Equal(Deduct218.Is105, opened.StandartDeduct.Deduct218);
+        Assert.Equal(36_000m, Svod(opened).svodSumE.SumStandVych2_1);
+    }
+
+    [AvaloniaFact]
+    public void DeletingOrEditingWithNothingLeftDoesNothing()
+    {
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
+
+        var construction = vm.ConstructionDeductionsTabViewModel;
+        construction.EnableControls = true;
+        ShowDeductTab(mw, "TabItem_Construction");
+        Run(construction.AddConstructionItemCommand);
+        var obj = Dialog<AddEditConstructionDialogModel>(mw);
+        obj.SelectedObjectName = 2;
+        obj.SelectedRelationToOwner = 1;
+        obj.ObjectNumber = "77:01:0001001:1";
+        obj.PriceSum = 1_000_000m;
+        Run(obj.ValidateAndAddCommand);
+        Run(construction.DeleteConstructionItemCommand);
+        Run(construction.DeleteConstructionItemCommand);
+        Run(construction.EditConstructionItemCommand);
+        Assert.Empty(construction.ConstructionItems);
+        Assert.Empty(decl.ConstructionDeduct.ConstructionObjectsList);
+
+        var social = vm.SocialDeductionsTabViewModel;
+        social.EnableControls = true;
+        ShowDeductTab(mw, "TabItem_Social");
+        Run(social.AddChildItemCommand);
+        var child = Dialog<AddEditChildEducationSumViewModel>(mw);
+        child.Sum = 1_000m;
+        Run(child.AddItemCommand);
+        Run(social.DeleteChildItemCommand);
+        Run(social.DeleteChildItemCommand);
+        Run(social.EditChildItemCommand);
+        Assert.Empty(social.ChildItems);
+        Assert.Empty(decl.SocialDeduct.ChildEducation);
+
+        var invest = vm.InvestDeductionsTabViewModel;
+        invest.EnableIIS = true;
+        ShowDeductTab(mw, "TabItem_Invest");
+        Run(invest.AddIISItemCommand);
+        var iis = Dialog<AddEditIISViewModel>(mw);
+        iis.Name = "Брокер";
+        iis.INN = "7707083893";
+        iis.KPP = "773601001";
+        iis.ContractNum = "ИИС-1";
+        iis.Sum = 1_000m;
+        Run(iis.ValidateAndAddCommand);
+        Run(invest.DeleteIISItemCommand);
+        Run(invest.DeleteIISItemCommand);
+        Run(invest.EditIISItemCommand);
+        Assert.Empty(invest.IISItems);
+
+        var longTerm = vm.LongTermDeductionsTabViewModel;
+        longTerm.EnableControls = true;
+        ShowDeductTab(mw, "TabItem_LongTerm");
+        Run(longTerm.AddLongTermItemCommand);
+        var lt = Dialog<AddEditLongTermViewModel>(mw);
+        lt.Name = "НПФ";
+        lt.INN = "7707083893";
+        lt.KPP = "773601001";
+        lt.ContractNum = "1";
+        lt.Sum = 1_000m;
+        Run(lt.OkCommand);
+        Run(longTerm.DeleteLongTermItemCommand);
+        Run(longTerm.DeleteLongTermItemCommand);
+        Run(longTerm.EditLongTermItemCommand);
+        Assert.Empty(longTerm.LongTermItems);
+
+        var standart = vm.StandartDeductionsTabViewModel;
+        standart.EnableControls = true;
+        ShowDeductTab(mw, "TabItem_Standart");
+        Run(standart.AddChildItemCommand);
+        Run(Dialog<AddEditChildInfoViewModel>(mw).OkCommand);
+        vm.ChangeDeclType(TypeDeclEnum.Simple, false); // "Create new" empties the list
+        standart.EnableControls = true;
+        Run(standart.DeleteChildItemCommand);
+        Run(standart.EditChildItemCommand);
+        Assert.Empty(standart.ChildItems);
+
+        Assert.DoesNotContain(mw.OwnedWindows, w => w.IsVisible);
     }
 }

@@ -163,6 +163,47 @@ public class Tabs1Tests
     }
 
     [AvaloniaFact]
+    public void EditingAForeignSourceKeepsItsRoubleTaxAndLoadingSelectsTheFirstEntry()
+    {
+        var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
+        vm.ConditionTabViewModel.IsForeignCurrency = true;
+        var tab = vm.IncomeOutTabViewModel;
+        foreach (var name in new[] { "ACME INC", "BETA LTD" })
+        {
+            Run(tab.OpenAddItemWindowCommand);
+            var source = Dialog<AddEditIncomeOutTabViewModel>(mw);
+            (source.SourseName, source.CountryCode1, source.CountryCode2) = (name, "840", "840");
+            Run(source.OkCommand);
+        }
+        (tab.CurrencyCode, tab.CurrencyName) = ("840", "Доллар США");
+        tab.SelectedCode = "1010";
+        (tab.CurrencyUnits, tab.CurrencyExchange, tab.CurrencyUnitsHoldDate, tab.CurrencyExchangeHoldDate) = (1, 90m, 1, 80m);
+        tab.CurrentSumForeign = 1000m;
+        tab.CurrentTaxForeign = 150m;
+        Assert.Equal(12000m, tab.CurrentTaxRU);
+
+        Run(tab.EditItemCommand);
+        var edit = Dialog<AddEditIncomeOutTabViewModel>(mw);
+        edit.SourseName = "BETA CORP";
+        Run(edit.OkCommand);
+        Assert.Equal((1, 12000m), (tab.SelectedIndex, tab.CurrentTaxRU));
+        tab.SaveIncome(tab.CurrencyIncomes[tab.SelectedIndex]);
+        var row = Assert.Single(Svod(decl).svodSumPril2.SpisDoh, r => r.N70_SumDohRubl == 90000m);
+        Assert.Equal(12000m, row.N140_SumNalRubl);
+        Assert.Equal(("BETA CORP", 12000m), (decl.CurrencyIncomeList[1].SourseName, decl.CurrencyIncomeList[1].TaxRoubleSum));
+
+        // a declaration with one entry opened while the second entry is selected
+        var loaded = new DeclarationClass();
+        loaded.CurrencyIncomeList.Add(new CurrencyIncome { SourseName = "GAMMA", IncomeCod = "1010", CountryCode1 = "840", CountryCode2 = "840" });
+        vm.LoadDeclaration(loaded, true);
+        Assert.DoesNotContain(mw.OwnedWindows, w => w.IsVisible);
+        Assert.Equal(0, tab.SelectedIndex);
+        tab.CurrentSumForeign = 500m;
+        tab.SaveIncome(loaded.CurrencyIncomeList[tab.SelectedIndex]); // as Save does
+        Assert.Equal(500m, loaded.CurrencyIncomeList[0].IncomeSum);
+    }
+
+    [AvaloniaFact]
     public void ChosenInspectionAndCitizenshipReachTheDeclarationAndTheExport()
     {
         var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
@@ -192,11 +233,7 @@ public class Tabs1Tests
         var (mw, vm, _, decl) = TestApp.StartMain(TypeDeclEnum.Simple);
         vm.ConditionTabViewModel.IsBusinessActivity = true;
         var tab = vm.BusinessTabViewModel;
-        Run(tab.AddBusinessIncomeCommand);
-        var dialog = mw.OwnedWindows.OfType<BusinessDialogWindow>().Single();
-        dialog.GetControl<ComboBox>("EnumComboBox").SelectedIndex = 0;
-        Avalonia.LogicalTree.LogicalExtensions.GetLogicalDescendants(dialog).OfType<Button>().Single().RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
-        Dispatcher.UIThread.RunJobs();
+        ChooseActivity(mw, tab.AddBusinessIncomeCommand, 0);
         Assert.Equal("Предпринимательская деятельность", Assert.Single(tab.BusinessIncomesStringItems));
         Assert.True(tab.IsNormVisible);
 
@@ -207,6 +244,61 @@ public class Tabs1Tests
 
         var svod = Svod(decl);
         Assert.Equal((150000m, 30000m), (svod.svodSumPril3.SumDohItogo, svod.svodSumPril3.SumRashItogo));
+
+        ChooseActivity(mw, tab.EditBusinessIncomeCommand, 1); // Нотариальная: no 20 % allowance
+        Assert.False(tab.IsNormVisible || tab.IsNorm);
+        tab.SaveBusinessIncome(tab.BusinessIncomeSelectedIndex);
+        svod = Svod(decl);
+        Assert.Equal((150000m, 0m), (svod.svodSumPril3.SumDohItogo, svod.svodSumPril3.SumRashItogo));
+    }
+
+    /// <summary>
+    /// Opens the activity dialog with command, picks the entry at index (or keeps the one shown)
+    /// and presses OK; returns the entry the dialog showed selected.
+    /// </summary>
+    private static int ChooseActivity(Window mw, System.Windows.Input.ICommand command, int? index = null)
+    {
+        Run(command);
+        var dialog = mw.OwnedWindows.OfType<BusinessDialogWindow>().Last(w => w.IsVisible);
+        var combo = dialog.GetControl<ComboBox>("EnumComboBox");
+        var shown = combo.SelectedIndex;
+        if (index is { } i) combo.SelectedIndex = i;
+        Avalonia.LogicalTree.LogicalExtensions.GetLogicalDescendants(dialog).OfType<Button>().Single().RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
+        Assert.False(dialog.IsVisible);
+        return shown;
+    }
+
+    [AvaloniaFact]
+    public void EditingAnActivityShowsItsOwnTypeAndLoadingSelectsTheFirstActivity()
+    {
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
+        vm.ConditionTabViewModel.IsBusinessActivity = true;
+        var tab = vm.BusinessTabViewModel;
+        ChooseActivity(mw, tab.AddBusinessIncomeCommand, 0);
+        ChooseActivity(mw, tab.AddBusinessIncomeCommand, 11); // "Предпринимательская при отказе от дробления"
+        Assert.Equal(11, ChooseActivity(mw, tab.EditBusinessIncomeCommand));
+        Assert.Equal(ActivityTypeEnum.NoFrac, tab.BusinessIncomes[1].ActivityType);
+
+        // a declaration with one such activity opened while the second activity is selected
+        var loaded = new DeclarationClass();
+        loaded.Business.BusinessIncomeList.Add(new BusinessIncome { ActivityType = ActivityTypeEnum.NoFrac });
+        vm.LoadDeclaration(loaded, true);
+        Assert.DoesNotContain(mw.OwnedWindows, w => w.IsVisible);
+        Assert.Equal(0, tab.BusinessIncomeSelectedIndex);
+        Assert.Equal("Предпринимательская деятельность при отказе от дробления бизнеса", tab.BusinessIncomesStringItems[0]);
+        Assert.Equal(11, ChooseActivity(mw, tab.EditBusinessIncomeCommand));
+        Assert.Equal(ActivityTypeEnum.NoFrac, Assert.Single(loaded.Business.BusinessIncomeList).ActivityType);
+
+        ChooseActivity(mw, tab.AddBusinessIncomeCommand, 0);
+        Assert.Equal(1, tab.BusinessIncomeSelectedIndex);
+        vm.ChangeDeclType(TypeDeclEnum.Simple, false); // "Create new"
+        Assert.Equal(0, tab.BusinessIncomeSelectedIndex);
+        ChooseActivity(mw, tab.AddBusinessIncomeCommand, 1);
+        tab.IncomeSumKv1 = 5000m;
+        tab.SaveBusinessIncome(tab.BusinessIncomeSelectedIndex);
+        var created = vm.BusinessTabViewModel.BusinessIncomes;
+        Assert.Equal((ActivityTypeEnum.Notarius, 5000m), (Assert.Single(created).ActivityType, created[0].IncomeSum));
     }
 
     [AvaloniaFact]
@@ -319,5 +411,29 @@ public class Tabs1Tests
         (xml.AgrName, xml.Sum1) = ("Д-77", 24000m);
         Run(xml.OkCommand);
         Assert.StartsWith("Необходимо ввести данные хотя бы по одному ФЛ", Answer(mw, fix: false));
+    }
+
+    [AvaloniaFact]
+    public void ChangingTheCertificateTypeDropsItsBeneficiaries()
+    {
+        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
+        var xml = vm.XmlTabModel;
+        xml.SelectedType = 7;
+        Run(xml.AddBeneCommand);
+        var bene = mw.OwnedWindows.Last(w => w.IsVisible);
+        var beneVm = (AddEditBeneViewModel)bene.DataContext!;
+        (beneVm.BeneSurName, beneVm.BeneName, beneVm.BeneINN) = ("СИДОРОВ", "ПЁТР", "500100732259");
+        Run(beneVm.AddPaymentCommand);
+        var payment = Dialog<AddEditPaymentViewModel>(bene);
+        (payment.PaymentSum, payment.PaymentDate) = (24000m, new DateTime(2025, 3, 10));
+        Run(payment.AddItemCommand);
+        Run(beneVm.AddItemCommand);
+        Assert.Single(xml.BeneItems);
+
+        xml.SelectedType = 2;
+        xml.SelectedType = 7;
+        Assert.Empty(xml.BeneItems);
+        Run(xml.DeleteBeneCommand);
+        Assert.Empty(xml.BeneItems);
     }
 }
