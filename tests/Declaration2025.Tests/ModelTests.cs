@@ -124,6 +124,50 @@ public class ModelTests
             sv.svodSumR1.ListP1.Select(r => (r.OKTMO, r.Vozvrat)));
     }
 
+    /// <summary>
+    /// Dividends of 100 000 with 13 000 withheld at one source, and a sale of 1 000 000 (code 2792,
+    /// no deduction) with nothing withheld at the other: the sale's 13 % is the whole sum to pay,
+    /// under the KBK of kind 032, the dividends' own tax being fully withheld.
+    /// </summary>
+    [Fact]
+    public void UnwithheldSaleBesideWithheldDividends_IsPaidInFullUnderTheSaleKbk()
+    {
+        var decl = new DeclarationClass { InspectionNumber = "7701" };
+        AddSource(decl, "7707083893", "ПАО СБЕРБАНК", "45397000", 100000m, 13000m);
+        decl.SourseInfoList[0].Income13List[0].IncomeCod = "1010";
+        AddSource(decl, "7702070139", "БАНК ВТБ (ПАО)", "45318000", 1000000m, 0m);
+        var sale = decl.SourseInfoList[1].Income13List[0];
+        sale.IncomeCod = "2792";
+        sale.SubtractCod = "999";
+
+        var row = Assert.Single(TestApp.Svod(decl).svodSumR1.ListP1);
+        Assert.Equal(("18210102240011000110", 130000m, 0m), (row.KBK, row.Uplata, row.Vozvrat));
+    }
+
+    /// <summary>
+    /// The resident with a foreign income row and an income 1542 with deduction code 905 (row 120 of
+    /// appendix 6) on the second source: a second MakeSvodSum on the same SvodSum gives what the
+    /// first gave.
+    /// </summary>
+    [Fact]
+    public void MakeSvodSumTwice_GivesTheSameSums()
+    {
+        var decl = Resident();
+        decl.SourseInfoList[1].Income13List.Add(new Income13 { IncomeCod = "1542", IncomeSum = 200000m, SubtractCod = "905", SubtractSum = 100000m, Month = 1 });
+        decl.CurrencyIncomeList.Add(new CurrencyIncome
+        {
+            IncomeCod = "1010", SourseName = "Apple Inc.", CountryCode1 = "840", CountryCode2 = "840", CurrencyCode = "840",
+            IncomeSum = 1000m, IncomeRoubleSum = 90000m, TaxRate = 10, TaxCurrencySum = 100m, TaxRoubleSum = 9000m
+        });
+        var sv = TestApp.Svod(decl);
+        var once = sv.svodSumR1.ListP1.Select(r => (r.KBK, r.OKTMO, r.Uplata, r.Vozvrat)).ToList();
+
+        Assert.True(sv.MakeSvodSum(decl));
+        Assert.Equal(once, sv.svodSumR1.ListP1.Select(r => (r.KBK, r.OKTMO, r.Uplata, r.Vozvrat)));
+        Assert.Single(sv.svodSumPril2.SpisDoh);
+        Assert.Equal(100000m, sv.svodSumPril6.N120);
+    }
+
     /// <summary>The .de5 file: indented Newtonsoft JSON of the declaration, as MainWindowViewModel saves and loads it.</summary>
     [Fact]
     public void De5RoundTrip_KeepsTheDeclaration()

@@ -1,7 +1,9 @@
 using System.Reflection;
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Platform;
 using Avalonia.Headless.XUnit;
-using Avalonia.Platform.Storage;
+using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Declaration2025.input_classes;
 using Declaration2025.Services;
@@ -14,28 +16,31 @@ namespace Declaration2025.Tests;
 /// <summary>Issue 12: the toolbar's save and open of the .de5 file and the start of the viewer/printer.</summary>
 public class ToolbarTests
 {
-    /// <summary>The file picker in a headless test (which has none): it answers with the path given.</summary>
+    /// <summary>
+    /// The save dialog in a headless test (which has none). SaveFileDialog asks the platform's
+    /// dialog service, which Avalonia binds once a process and the headless session drops after the
+    /// test that first used it, so each test binds this one: it answers with the path given, or as
+    /// cancelled when the path is empty.
+    /// </summary>
+#pragma warning disable CS0618 // SaveFileDialog, which the program uses, still goes through ISystemDialogImpl
     private class Answer : DispatchProxy
     {
         private string _path = "";
 
-        public static T Of<T>(string path) where T : class
+        public static void Bind(string path)
         {
-            var proxy = DispatchProxy.Create<T, Answer>();
+            var proxy = DispatchProxy.Create<ISystemDialogImpl, Answer>();
             ((Answer)(object)proxy)._path = path;
-            return proxy;
+            // bound as Avalonia binds its platform services, which its reference assembly hides
+            dynamic locator = typeof(AvaloniaLocator).GetProperty("CurrentMutable")!.GetValue(null)!;
+            locator.Bind<ISystemDialogImpl>().ToConstant<ISystemDialogImpl>(proxy);
         }
 
-        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
-        {
-            "get_CanSave" => true,
-            "SaveFilePickerAsync" => Task.FromResult<IStorageFile?>(Of<IStorageFile>(_path)),
-            "get_Path" => new Uri(_path),
-            "get_Name" => Path.GetFileName(_path),
-            "Dispose" => null,
-            _ => throw new NotSupportedException(method.Name),
-        };
+        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name == "ShowFileDialogAsync"
+            ? Task.FromResult<string[]?>(_path == "" ? null : new[] { _path })
+            : throw new NotSupportedException(method.Name);
     }
+#pragma warning restore CS0618
 
     private static void Wait(Task task)
     {
@@ -63,8 +68,7 @@ public class ToolbarTests
         vm.PersonInfoTabViewModel.DeclarantSurName = "Петров";
         string path = TempDir() + "decl.de5";
 
-        typeof(TopLevel).GetField("_storageProvider", BindingFlags.NonPublic | BindingFlags.Instance)!
-            .SetValue(mw, Answer.Of<IStorageProvider>(path));
+        Answer.Bind(path);
         Wait(vm.SaveFileAsync());
         Assert.Equal("decl - Декларация 2025", mw.Title);
 
@@ -79,6 +83,39 @@ public class ToolbarTests
         Assert.Equal(new[] { "ПАО СБЕРБАНК", "БАНК ВТБ (ПАО)" }, vm.IncomeTabViewModel.SourseInfoList.Select(s => s.SourseName));
         Assert.Equal(100000m, vm.SocialDeductionsTabViewModel.MedicalSum);
         Assert.True(mw.FindControl<TabItem>("TabItem_PayOut")!.IsEnabled); // the resident's tabs again
+        Close(mw);
+    }
+
+    private static void AnswerYes(MainWindow mw, string question)
+    {
+        Dispatcher.UIThread.RunJobs();
+        var ask = mw.OwnedWindows.OfType<ValidateDialogWindow>().Single(w => w.IsVisible);
+        Assert.Equal(question, ask.ValidationMessage);
+        ask.FindControl<StackPanel>("SP_Message")!.Children[0].RaiseEvent(new RoutedEventArgs(Button.ClickEvent)); // "Да"
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    [AvaloniaFact]
+    public void AnsweringYesThenCancellingTheSaveKeepsTheDeclarationAndTheWindow()
+    {
+        var service = new Service();
+        var mw = App.Start(service, new WindowsService());
+        mw.Show();
+        var vm = (MainWindowViewModel)mw.DataContext!;
+        vm.LoadDeclaration(ModelTests.Resident(), true);
+        var decl = service.GetCurrentDeclarationClass();
+        Answer.Bind("");
+
+        TestApp.Run(vm.CreateCommand);
+        AnswerYes(mw, "Вы хотите сохранить декларацию?");
+        var opened = mw.OwnedWindows.Where(w => w.IsVisible).ToList();
+        opened.ForEach(w => w.Close());
+        Assert.Empty(opened); // no type choice for a new declaration
+        Assert.Same(decl, service.GetCurrentDeclarationClass());
+
+        mw.Close();
+        AnswerYes(mw, "Хотите сохранить данные перед выходом?");
+        Assert.True(mw.IsVisible);
         Close(mw);
     }
 
