@@ -8,7 +8,7 @@ public partial class AddEditChildInfo : Window
 {
     public AddEditChildInfo()
     {
-        // Builds the layout in code (AddEditChildInfo.2.axaml.cs), so named controls can't be used before this call.
+        // Builds the layout in code (AddEditChildInfo.Layout.cs), so named controls can't be used before this call.
         BuildLayout();
     }
 
