@@ -14,11 +14,6 @@ using PrintNdPdf417.Identification;
 using PrintNdPdf417.Transformation;
 using PrintNdPdf417.XmlTools;
 
-using IMAGE = SixLabors.ImageSharp.Image;
-using ENCODER = SixLabors.ImageSharp.Formats.IImageEncoder;
-
-using StatusProcessor = System.IProgress<string>;
-
 namespace PrintNdPdf417;
 
 /// <summary>
@@ -28,8 +23,8 @@ namespace PrintNdPdf417;
 public class Processor : IDisposable
 {
     // Объект Progress для сообщения о ходе выполнения.
-    private StatusProcessor _progress = null;
-    public StatusProcessor Progress { get => _progress; set => _progress = value; }
+    private IProgress<string> _progress = null;
+    public IProgress<string> Progress { get => _progress; set => _progress = value; }
 
     // Путь к рабочему каталогу, в который сохраняются страницы документа.
     private string _workingDirectoryPath = null;
@@ -373,7 +368,7 @@ public class Processor : IDisposable
     /// <summary>Читает из временного файла XML страницу с индексом <paramref name="index"/>
     /// и создает её изображение.</summary>
     /// <param name="index">Индекс страницы, начиная с 1.</param>
-    public IMAGE GenerateImage(uint index)
+    public Image GenerateImage(uint index)
     {
         if (!_prepared)
             throw new InvalidOperationException("Перед вызовом метода GenerateImage нужно вызвать метод Prepare.");
@@ -381,7 +376,7 @@ public class Processor : IDisposable
         if (index < 1 || index > _pagesAmount)
             throw new ArgumentOutOfRangeException(nameof(index));
 
-        IMAGE image = null;
+        Image image = null;
 
         var pi = GetPagesInformation(index);
 
@@ -401,18 +396,18 @@ public class Processor : IDisposable
     /// в рабочем каталоге. Если файл изображения страницы уже существует
     /// и <paramref name="overwriteExistingFile"/> = <c>false</c>,
     /// то изображение загружается из него, а новый файл не создаётся.</summary>
-    private IMAGE GenerateImageThenSaveToFile(Page page, bool overwriteExistingFile, bool saveAsynchronously)
+    private Image GenerateImageThenSaveToFile(Page page, bool overwriteExistingFile, bool saveAsynchronously)
     {
         string imageFilePath = _imgFilesPathsGenerator.GetFilePath(page.Index);
         // An unreadable or partly written PNG counts as missing and is drawn again.
         if (!overwriteExistingFile)
         {
-            IMAGE image = ImageFromFile(imageFilePath);
+            Image image = ImageFromFile(imageFilePath);
             if (image is not null)
                 return image;
         }
 
-        IMAGE img = Drawing.GenerateImage(page);
+        Image img = Drawing.GenerateImage(page);
         if (saveAsynchronously)
             img.SaveAsync(imageFilePath, Drawing.Constants.PageImage.PagePngEncoder, _cancellationTokenSource.Token);
         else
@@ -420,12 +415,12 @@ public class Processor : IDisposable
         return img;
     }
 
-    private static IMAGE ImageFromFile(string filePath)
+    private static Image ImageFromFile(string filePath)
     {
         if (!File.Exists(filePath))
             return null;
 
-        try { return IMAGE.Load(filePath); } catch { return null; }
+        try { return Image.Load(filePath); } catch { return null; }
     }
 
 
