@@ -61,13 +61,13 @@ namespace LogicClasses
         {
             // Clears the previous run, because every sum below is built only with +=.
             Reset();
-            foreach (SourseInfo sss in RFSourses)
+            foreach (SourseInfo source in RFSourses)
             {
                 // These two running totals are restarted for every source, so civil-contract
                 // amounts from one source never offset a cap in another.
                 decimal GPHIncomeSum = 0;
                 decimal GPHSubtractSum = 0;
-                foreach (Income13 inc in sss.Income13List)
+                foreach (Income13 inc in source.Income13List)
                 {
                     if (inc.IncomeCod == "2010")
                     {
@@ -118,7 +118,7 @@ namespace LogicClasses
                     }
                 }
                 // Same rules as the loop above, applied to the second list of the source.
-                foreach (Income15 inc in sss.Income15List)
+                foreach (Income15 inc in source.Income15List)
                 {
                     if (inc.IncomeCod == "2010")
                     {
@@ -161,7 +161,7 @@ namespace LogicClasses
                 }
                 // Same rules again for the third list; the civil-contract totals from all three
                 // lists are capped together after this loop.
-                foreach (Income182022 inc in sss.Income182022List)
+                foreach (Income182022 inc in source.Income182022List)
                 {
                     if (inc.IncomeCod == "2010")
                     {

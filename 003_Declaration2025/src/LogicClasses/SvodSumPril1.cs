@@ -184,9 +184,9 @@ namespace LogicClasses
                // HoldSum13 pool.
                decimal vych;
                vych = 0;
-               foreach (InputClasses.Deduct vvv in sour.SSCDeductList)
+               foreach (InputClasses.Deduct deduct in sour.SSCDeductList)
                {
-                   vych += vvv.SubtractSum;
+                   vych += deduct.SubtractSum;
                }
                 // Per-type work table, indexed by the numeric income type (0 to 46). Column 0
                 // holds income, column 1 the subtracted amounts, and column 2 the base, which is

@@ -299,15 +299,15 @@ namespace Declaration2025.ViewModels
                     }
                     catch
                     {
-                        var cw = new ValidateDialogWindow() { ValidationMessage = $"Не хватает прав для записи файла {result}. Попробуйте сохранение в другой каталог или настройте права доступа." };
-                        await cw.ShowDialog(window);
+                        var messageWindow = new ValidateDialogWindow() { ValidationMessage = $"Не хватает прав для записи файла {result}. Попробуйте сохранение в другой каталог или настройте права доступа." };
+                        await messageWindow.ShowDialog(window);
                     }
                 }
             }
             catch
             {
-                var cw = new ValidateDialogWindow() { ValidationMessage = "Неизвестная ошибка при сохранении. Свяжитесть с разработчиком ПО." };
-                await cw.ShowDialog(window);
+                var messageWindow = new ValidateDialogWindow() { ValidationMessage = "Неизвестная ошибка при сохранении. Свяжитесть с разработчиком ПО." };
+                await messageWindow.ShowDialog(window);
             }
         }
         private async Task GetFilePathAndLoad()
@@ -475,9 +475,9 @@ namespace Declaration2025.ViewModels
                 await window.ShowWarning();
                 // The folder picker goes through the storage provider of the main window's
                 // TopLevel.
-                var folder = ((TopLevel)_WindowService.GetMainWindow()).StorageProvider;
-                var oo = new FolderPickerOpenOptions() { Title = "Выбор каталога", AllowMultiple = false };
-                var result = await folder.OpenFolderPickerAsync(oo);
+                var storageProvider = _WindowService.GetMainWindow().StorageProvider;
+                var options = new FolderPickerOpenOptions() { Title = "Выбор каталога", AllowMultiple = false };
+                var result = await storageProvider.OpenFolderPickerAsync(options);
                 // A null or empty selection means the picker was cancelled.
                 if (result != null && (result.Count > 0))
                 {
@@ -492,15 +492,15 @@ namespace Declaration2025.ViewModels
                         // Returns the file name without extension. The message adds ".xml" to
                         // match the file that was written.
                         string fname = ExportXML.MakeXML_25_1(declaration, svSum, _path);
-                        var cw = new ValidateDialogWindow() { ValidationMessage = $"Создан файл {_path}{fname}.xml", Title = "Сохранение XML" };
-                        cw.Button1.Content = "Закрыть";
-                        await cw.ShowDialog(_WindowService.GetMainWindow()!);
+                        var messageWindow = new ValidateDialogWindow() { ValidationMessage = $"Создан файл {_path}{fname}.xml", Title = "Сохранение XML" };
+                        messageWindow.Button1.Content = "Закрыть";
+                        await messageWindow.ShowDialog(_WindowService.GetMainWindow()!);
                     }
                     catch
                     {
-                        var cw = new ValidateDialogWindow() { ValidationMessage = $"Не удалось создать файл по указанному пути {_path}. Попробуйте выбрать другой каталог.", Title = "Сохранение XML" };
-                        cw.Button1.Content = "Закрыть";
-                        await cw.ShowDialog(_WindowService.GetMainWindow()!);
+                        var messageWindow = new ValidateDialogWindow() { ValidationMessage = $"Не удалось создать файл по указанному пути {_path}. Попробуйте выбрать другой каталог.", Title = "Сохранение XML" };
+                        messageWindow.Button1.Content = "Закрыть";
+                        await messageWindow.ShowDialog(_WindowService.GetMainWindow()!);
                     }
                 }
             }
@@ -695,9 +695,9 @@ namespace Declaration2025.ViewModels
             {
                 // Exceptions from ViewFile, including the helper's stderr text, are shown here to
                 // the user.
-                var cw = new ValidateDialogWindow() { ValidationMessage = $"{e.Message}", Title = "Ошибка" };
-                cw.Button1.Content = "Закрыть";
-                await cw.ShowDialog(_WindowService.GetMainWindow()!);
+                var messageWindow = new ValidateDialogWindow() { ValidationMessage = $"{e.Message}", Title = "Ошибка" };
+                messageWindow.Button1.Content = "Закрыть";
+                await messageWindow.ShowDialog(_WindowService.GetMainWindow()!);
             }
             finally
             {

@@ -141,9 +141,9 @@ namespace Declaration2025.ViewModels.DialogViewModels
         /// </summary>
         private async void AddPayment()
         {
-            AddEditPayment aep = new();
-            aep.DataContext = new AddEditPaymentViewModel(aep);
-            var result = await aep.ShowDialog<PaymentObject>(_window);
+            AddEditPayment paymentWindow = new();
+            paymentWindow.DataContext = new AddEditPaymentViewModel(paymentWindow);
+            var result = await paymentWindow.ShowDialog<PaymentObject>(_window);
             if (result != null)
             {
                 PaymentItems.Add(result.PaymentDate.ToString("dd.MM.yyyy") + "  " + result.PaymentSum.ToString("N2"));
@@ -159,12 +159,12 @@ namespace Declaration2025.ViewModels.DialogViewModels
         {
             if (PaymentItems.Count > 0)
             {
-                AddEditPayment aep = new();
+                AddEditPayment paymentWindow = new();
                 // The index is read before awaiting the dialog so the result replaces the entry
                 // that was opened, even if the selection changes meanwhile.
                 int ind = _selectedPaymentIndex;
-                aep.DataContext = new AddEditPaymentViewModel(aep, Payments[SelectedPaymentIndex]);
-                var result = await aep.ShowDialog<PaymentObject>(_window);
+                paymentWindow.DataContext = new AddEditPaymentViewModel(paymentWindow, Payments[SelectedPaymentIndex]);
+                var result = await paymentWindow.ShowDialog<PaymentObject>(_window);
                 if (result != null && ind >= 0)
                 {
                     PaymentItems[ind] = result.PaymentDate.ToString("dd.MM.yyyy") + "  " + result.PaymentSum.ToString("N2");
@@ -294,10 +294,10 @@ namespace Declaration2025.ViewModels.DialogViewModels
         {
             string selCode = BeneCodeDoc;
             var filePath = "Declaration2025.Res.SpDUL.xml";
-            DULDialogWindow aw = new DULDialogWindow();
+            DULDialogWindow dulWindow = new DULDialogWindow();
             var loader = new XmlDataLoader();
-            aw.DataContext = new DULViewModel(loader, filePath, aw);
-            var result = await aw.ShowDialog<string?>(_window);
+            dulWindow.DataContext = new DULViewModel(loader, filePath, dulWindow);
+            var result = await dulWindow.ShowDialog<string?>(_window);
             if (result != null)
             {
                 // Throws if the part before '$' is shorter than two characters or if the result

@@ -482,11 +482,11 @@ namespace Declaration2025.ViewModels.DialogViewModels
                 else
                     EnableDol = RegRightDate.Year < 2014;
                 var a = SelectedObjectName;
-                var ddd = _window.FindControl<ComboBox>("ObjectName");
+                var objectNameBox = _window.FindControl<ComboBox>("ObjectName");
                 if (value)
                 {
-                    ddd.Clear();
-                    ddd.ItemsSource = ComboBoxObjectNameItems2;
+                    objectNameBox.Clear();
+                    objectNameBox.ItemsSource = ComboBoxObjectNameItems2;
                     // AddRange appends the items and never clears this collection, so each toggle
                     // adds another copy of the list.
                     ComboBoxObjectNameItems3.AddRange(ComboBoxObjectNameItems2);
@@ -494,22 +494,22 @@ namespace Declaration2025.ViewModels.DialogViewModels
                     // the same. 4 and 5 (the land plots) have no counterpart and reset to 0. 6 and
                     // 7 shift down by 2.
                     if (a < 4)
-                        ddd.SelectedIndex = a;
+                        objectNameBox.SelectedIndex = a;
                     else if (a < 6)
-                        ddd.SelectedIndex = 0;
+                        objectNameBox.SelectedIndex = 0;
                     else
-                        ddd.SelectedIndex = a - 2;
+                        objectNameBox.SelectedIndex = a - 2;
                 }
                 else
                 {
                     // Going back to the first list, indexes 4 and 5 are remapped (to 6 and 7). Any
                     // other index is kept as it is.
-                    ddd.ItemsSource = ComboBoxObjectNameItems1;
+                    objectNameBox.ItemsSource = ComboBoxObjectNameItems1;
                     ComboBoxObjectNameItems3.AddRange(ComboBoxObjectNameItems1);
                     if (a == 5)
-                        ddd.SelectedIndex = 7;
+                        objectNameBox.SelectedIndex = 7;
                     else if (a == 4)
-                        ddd.SelectedIndex = 6;
+                        objectNameBox.SelectedIndex = 6;
                 }
             }
         }

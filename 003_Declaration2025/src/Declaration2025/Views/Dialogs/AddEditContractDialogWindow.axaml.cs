@@ -45,8 +45,8 @@ public partial class AddEditContractDialogWindow : Window
   {
     // Clearing the date picker is undone here: an empty selection is reset to the fixed default
     // date, so the bound ContractDate is never left null through this control.
-    if ((sender is CalendarDatePicker cdp) && (!cdp.SelectedDate.HasValue))
-      cdp.SelectedDate = _mind;
+    if ((sender is CalendarDatePicker picker) && (!picker.SelectedDate.HasValue))
+      picker.SelectedDate = _mind;
   }
 
   private void RK_12_ValChange(object? sender, NumericUpDownValueChangedEventArgs e) => 
