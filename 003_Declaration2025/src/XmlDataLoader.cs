@@ -22,7 +22,7 @@ public class XmlDataLoader
 
         // An Inspection without a Code attribute still yields an entry, as a leading space
         // followed by the element text.
-        var inspections = doc.Descendants("Inspection").Select(x => x.Attribute("Code")?.Value.ToString() + " " + x.Value ).ToList();
+        var inspections = doc.Descendants("Inspection").Select(x => x.Attribute("Code")?.Value + " " + x.Value ).ToList();
 
         return inspections;
     }
@@ -244,7 +244,7 @@ public class XmlDataLoader
 
         // Entries have the form "Code Name". The switch below relies on the last Country in the
         // file being the 999 entry.
-        result = XDocument.Load(filePath).Descendants("Country").Select(x => x.Attribute("Code")?.Value.ToString() + " " + x.Value).ToList();
+        result = XDocument.Load(filePath).Descendants("Country").Select(x => x.Attribute("Code")?.Value + " " + x.Value).ToList();
 
         // This guard keeps RemoveAt from throwing when the file has no countries.
         if (result.Count > 0)
@@ -373,7 +373,7 @@ public class XmlDataLoader
         XDocument doc = XDocument.Load(Assembly.GetExecutingAssembly().GetManifestResourceStream(filePath));
 
         var result1 = doc.Descendants("SpDUL")
-                .Select(x => x.Attribute("Kod")?.Value.ToString() + " " + x.Attribute("Name")?.Value.ToString() + "$" + x.Attribute("Mask")?.Value.ToString()).ToList();
+                .Select(x => x.Attribute("Kod")?.Value + " " + x.Attribute("Name")?.Value + "$" + x.Attribute("Mask")?.Value).ToList();
 
         return result1;
 

@@ -516,8 +516,8 @@ namespace Declaration2025.ViewModels
                 // the simplified deduction. Both bounds are rounded with Math.Round, which by
                 // default sends midpoints to the even neighbour. Example: a deduction of 10 000
                 // gives a range of 1 300 to 2 200, and a deduction of 0 allows only a return of 0.
-                if (social.SimplifiedReturnSum < Convert.ToDecimal(Math.Round(0.13m * social.SimplifiedDeductSum)) ||
-                    social.SimplifiedReturnSum > Convert.ToDecimal(Math.Round(0.22m * social.SimplifiedDeductSum)))
+                if (social.SimplifiedReturnSum < Math.Round(0.13m * social.SimplifiedDeductSum) ||
+                    social.SimplifiedReturnSum > Math.Round(0.22m * social.SimplifiedDeductSum))
                     return
                         "Сумма средств, возвращенных в упрощенном порядке, обязана находиться в диапазоне от 13% до 22% от предоставленного в упрощенном порядке вычета";
 
@@ -544,9 +544,9 @@ namespace Declaration2025.ViewModels
                 // Line 551 relies on that difference to highlight only the over-limit return
                 // field.
                 if (social.SimplifiedOver150ReturnSum <
-                    Convert.ToDecimal(Math.Round(0.13m * social.SimplifiedOver150DeductSum)) ||
+                    Math.Round(0.13m * social.SimplifiedOver150DeductSum) ||
                     social.SimplifiedOver150ReturnSum >
-                    Convert.ToDecimal(Math.Round(0.22m * social.SimplifiedOver150DeductSum)))
+                    Math.Round(0.22m * social.SimplifiedOver150DeductSum))
                     return
                         "Сумма cредств, возвращенных в упрощенном порядке, обязана находиться в диапазоне от 13% до 22% от предоставленного в упрощенном порядке вычета";
             }

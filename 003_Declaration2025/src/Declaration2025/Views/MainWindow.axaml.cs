@@ -77,7 +77,7 @@ public partial class MainWindow : Window
 
             // The owner comes from the window service, not this, so the dialog attaches to
             // whatever that service returns as the main window.
-            await dialog.ShowDialog((Window)_windowService.GetMainWindow());
+            await dialog.ShowDialog(_windowService.GetMainWindow());
         }
         message = _windowService.GetConstructionDeductionsTabViewModel().ShowWarning();
         if (!string.IsNullOrWhiteSpace(message))
@@ -88,7 +88,7 @@ public partial class MainWindow : Window
                 IsWarning = true
             };
 
-            await dialog.ShowDialog((Window)_windowService.GetMainWindow());
+            await dialog.ShowDialog(_windowService.GetMainWindow());
         }
         
         return true;

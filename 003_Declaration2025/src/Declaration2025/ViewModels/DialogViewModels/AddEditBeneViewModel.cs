@@ -229,11 +229,7 @@ namespace Declaration2025.ViewModels.DialogViewModels
             }
         public DateTime BeneDateOfBirthday
         {
-            get 
-            {
-                var m = _beneDateOfBirthday;
-                return m;
-            }
+            get => _beneDateOfBirthday;
             set
             {
                 // Dates are clamped rather than rejected: birth dates are kept between 1900-01-01
@@ -245,11 +241,7 @@ namespace Declaration2025.ViewModels.DialogViewModels
         }
         public DateTime BeneDateDoc
         {
-            get 
-            {
-                var m = _beneDateDoc;
-                return m;
-            }
+            get => _beneDateDoc;
             set
             {
                 // Document dates are kept between 1990-01-01 and the upper bound.
