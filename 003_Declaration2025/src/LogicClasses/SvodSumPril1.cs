@@ -193,7 +193,7 @@ namespace LogicClasses
                 // clamped at zero below. Columns 3 and 4 are filled by SplitHoldSum, and column 3
                 // is read back as each type's share of the withheld tax. A fresh table is made for
                 // each pool so that totals from one pool never reach the next.
-                arr_income = new decimal[47,5];
+                arr_income = new decimal[Common_Func.BASES_COUNT,5];
                 foreach (InputClasses.Income15 dox in sour.Income15List)
                 {            
                     // Residents have type "025" counted under "010", and non-residents have "020"
@@ -222,7 +222,7 @@ namespace LogicClasses
                 // A base can go negative when subtractions exceed the income. It is clamped to
                 // zero so that SplitHoldSum never receives a negative base. Index 0 is skipped
                 // here and in every later loop.
-                for (int ii=1;ii<47;ii++)
+                for (int ii=1;ii<Common_Func.BASES_COUNT;ii++)
                     if (arr_income[ii, 2] < 0)
                         arr_income[ii, 2] = 0;
 
@@ -234,7 +234,7 @@ namespace LogicClasses
                 // KPP, OKTMO and name together. A matching record is topped up, otherwise a new
                 // one is added. N82 collects the HoldSum15 shares, while N80 collects the shares
                 // from every pool.
-                for (int i = 1; i < 47; i++)
+                for (int i = 1; i < Common_Func.BASES_COUNT; i++)
                     if (arr_income[i, 0] > 0)
                     {
                         bmPril1Rec zap = Arr
@@ -273,7 +273,7 @@ namespace LogicClasses
                     }
 
                 // In the HoldSum13 pool, the shares go to N81 as well as to N80.
-                arr_income = new decimal[47, 5];
+                arr_income = new decimal[Common_Func.BASES_COUNT, 5];
                 foreach (InputClasses.Income13 dox in sour.Income13List) //в контексте уже точно не ИП на ОСР
                 {
                     if (isRes)
@@ -306,14 +306,14 @@ namespace LogicClasses
                     if (vych > 0 && arr_income[8, 2] > 0)
                         arr_income[8, 2] = Math.Max(decimal.Zero, arr_income[8, 2] - vych);
                 }
-                for (int ii=1;ii<47;ii++)
+                for (int ii=1;ii<Common_Func.BASES_COUNT;ii++)
                     if (arr_income[ii, 2] < 0)
                         arr_income[ii, 2] = 0;
                 if (sour.HoldSum13 > 0)
                 {
                     Common_Func.SplitHoldSum(ref arr_income, sour.HoldSum13);
                 }
-                for (int i = 1; i < 47; i++)
+                for (int i = 1; i < Common_Func.BASES_COUNT; i++)
                     if (arr_income[i, 0] > 0)
                     {
                         bmPril1Rec zap = Arr
@@ -349,7 +349,7 @@ namespace LogicClasses
                     }
 
                 // In the HoldSum18 pool, the shares go to N83 as well as to N80.
-                arr_income = new decimal[47, 5];
+                arr_income = new decimal[Common_Func.BASES_COUNT, 5];
                 foreach (InputClasses.Income182022 dox in sour.Income182022List)
                 {
                     if (isRes)
@@ -369,14 +369,14 @@ namespace LogicClasses
                     arr_income[kod_dox, 1] += dox.SubtractSum;
                     arr_income[kod_dox, 2] = arr_income[kod_dox, 0] - arr_income[kod_dox, 1];
                 }
-                  for (int ii=1;ii<47;ii++)
+                  for (int ii=1;ii<Common_Func.BASES_COUNT;ii++)
                     if (arr_income[ii, 2] < 0)
                         arr_income[ii, 2] = 0;
                   if (sour.HoldSum18 > 0)
                 {
                     Common_Func.SplitHoldSum(ref arr_income, sour.HoldSum18);
                 }
-                for (int i = 1; i < 47; i++)
+                for (int i = 1; i < Common_Func.BASES_COUNT; i++)
                     if (arr_income[i, 0] > 0)
                     {
                         bmPril1Rec zap = Arr
@@ -414,10 +414,10 @@ namespace LogicClasses
                 // Columns 3 and 4 are cleared before HoldSum20 is split. This keeps the split from
                 // adding onto the HoldSum18 shares just written. Columns 0 to 2 are left as they
                 // are, so HoldSum20 and HoldSum22 are spread over the same bases as HoldSum18.
-                for (int ii=1;ii<47;ii++)
+                for (int ii=1;ii<Common_Func.BASES_COUNT;ii++)
                     if (arr_income[ii, 3] > 0)
                         arr_income[ii, 3] = 0;
-                   for (int ii=1;ii<47;ii++)
+                   for (int ii=1;ii<Common_Func.BASES_COUNT;ii++)
                     if (arr_income[ii, 4] > 0)
                         arr_income[ii, 4] = 0; 
 
@@ -430,7 +430,7 @@ namespace LogicClasses
                     Common_Func.SplitHoldSum(ref arr_income, sour.HoldSum20);
 
 
-                    for (int i = 1; i < 47; i++)
+                    for (int i = 1; i < Common_Func.BASES_COUNT; i++)
                         if (arr_income[i, 0] > 0)
                         {
                             bmPril1Rec zap = Arr
@@ -448,10 +448,10 @@ namespace LogicClasses
                         }
                     // Cleared again so that the HoldSum22 split starts from zero shares rather
                     // than from the HoldSum20 shares.
-                    for (int ii=1;ii<47;ii++)
+                    for (int ii=1;ii<Common_Func.BASES_COUNT;ii++)
                     if (arr_income[ii, 3] > 0)
                         arr_income[ii, 3] = 0;
-                   for (int ii=1;ii<47;ii++)
+                   for (int ii=1;ii<Common_Func.BASES_COUNT;ii++)
                     if (arr_income[ii, 4] > 0)
                         arr_income[ii, 4] = 0; 
                 }
@@ -461,7 +461,7 @@ namespace LogicClasses
                 if (sour.HoldSum22 > 0)
                 {
                     Common_Func.SplitHoldSum(ref arr_income, sour.HoldSum22);
-                    for (int i = 1; i < 47; i++)
+                    for (int i = 1; i < Common_Func.BASES_COUNT; i++)
                         if (arr_income[i, 0] > 0)
                         {
                             bmPril1Rec zap = Arr
@@ -541,7 +541,7 @@ namespace LogicClasses
                     // For non-residents, "other" incomes are pooled by type and HoldSumOther is
                     // spread over them like the other pools. The codes "020" are not moved to
                     // "016" on this path.
-                    arr_income =new decimal[47, 5];
+                    arr_income =new decimal[Common_Func.BASES_COUNT, 5];
                     // ss is reset for each source. It ends up holding the rate of the last "046"
                     // income, and that value is used as S20 for every record this source creates
                     // in this pool. If the source has no "046" income, ss stays empty.
@@ -562,7 +562,7 @@ namespace LogicClasses
                         arr_income[kod_dox, 1] += dox.SubtractSum;
                         arr_income[kod_dox, 2] = arr_income[kod_dox, 0] - arr_income[kod_dox, 1];
                     }
-                   for (int ii=1;ii<47;ii++)
+                   for (int ii=1;ii<Common_Func.BASES_COUNT;ii++)
                     if (arr_income[ii, 2] < 0)
                         arr_income[ii, 2] = 0;
                 if (sour.HoldSumOther > 0)
@@ -570,7 +570,7 @@ namespace LogicClasses
                     Common_Func.SplitHoldSum(ref arr_income, sour.HoldSumOther);
                 }
 
-                    for (int i = 1; i < 47; i++)
+                    for (int i = 1; i < Common_Func.BASES_COUNT; i++)
                         if (arr_income[i, 0] > 0)
                         {
                             bmPril1Rec zap = Arr
