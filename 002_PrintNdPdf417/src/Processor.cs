@@ -152,8 +152,8 @@ public class Processor : IDisposable
             using (PrintXmlWriter xmlWriter = new(_xmlFilesPathsGenerator, _cryptoAlgorithm?.CreateEncryptor()))
             {
                 var xslParams = new System.Xml.Xsl.XsltArgumentList();
-                xslParams.AddParam("document-title", "urn:print-nd-pdf417", title);
-                xslParams.AddParam("recipient-name", "urn:print-nd-pdf417", string.Empty);
+                xslParams.AddParam(Reading.Constants.DocumentTitleParameterName, Reading.Constants.PrintNdPdf417NamespaceUri, title);
+                xslParams.AddParam(Reading.Constants.RecipientNameParameterName, Reading.Constants.PrintNdPdf417NamespaceUri, string.Empty);
                 ndType.XslTransform.Transform(xmlReading.XmlReader, xslParams, xmlWriter);
                 // The last written index becomes the page count; page files are numbered from 1,
                 // and index 0 is read later as the file with the document-level settings.

@@ -111,7 +111,7 @@ namespace PrintNdPdf417.Identification
         private static string ClarifyVersion(XmlReader reader)
         {
             while (reader.Read())
-                if (reader.NodeType == XmlNodeType.Element && "DOCUMENT".Equals(reader.Name, StringComparison.InvariantCulture))
+                if (reader.NodeType == XmlNodeType.Element && Reading.Constants.DocumentElementName.Equals(reader.Name, StringComparison.InvariantCulture))
                     return reader.GetAttribute("version")!;
 
             throw new InvalidDataException();
