@@ -76,7 +76,7 @@ namespace Declaration2025.ViewModels
         /// <summary>
         /// Команда кнопки Просмотр формы ндфл 3
         /// </summary>
-        public ICommand ButtonCommand { get; }
+        public ICommand PreviewCommand { get; }
         /// <summary>
         /// Команда кнопки Создать Новый
         /// </summary>
@@ -141,7 +141,7 @@ namespace Declaration2025.ViewModels
             OpenDialogSaveDeclaration = ReactiveCommand.CreateFromTask(SaveFileAsync);
             OpenDialogLoadDeclaration = ReactiveCommand.CreateFromTask(GetFilePathAndLoad);
             MakeXML = ReactiveCommand.CreateFromTask(UploadXML);
-            ButtonCommand = ReactiveCommand.Create(OpenPreWatching);
+            PreviewCommand = ReactiveCommand.Create(OpenPreWatching);
             CreateCommand = ReactiveCommand.Create(CreateNew);
             OpenPrintForm = ReactiveCommand.Create(OpenPrint);
             About = ReactiveCommand.Create(ShowAbout);

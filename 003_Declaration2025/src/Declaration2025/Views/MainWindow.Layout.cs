@@ -99,7 +99,7 @@ namespace Declaration2025.Views
             toolBar.Children.Add(CreateToolButton("CreateCommand", "Icon File (1).png", 30, "Создать"));
             toolBar.Children.Add(CreateToolButton("OpenDialogLoadDeclaration", "Frame 25.png", 40, "Открыть"));
             toolBar.Children.Add(CreateToolButton("OpenDialogSaveDeclaration", "Frame 125.png", 40, "Сохранить"));
-            toolBar.Children.Add(CreateToolButton("ButtonCommand", "Icon File (2).png", 40, "Просмотр"));
+            toolBar.Children.Add(CreateToolButton("PreviewCommand", "Icon File (2).png", 40, "Просмотр"));
             toolBar.Children.Add(CreateToolButton("OpenPrintForm", "Frame 126.png", 40, "Печать"));
             toolBar.Children.Add(CreateToolButton("MakeXML", "Frame 27.png", 40, "Файл xml"));
             toolBar.Children.Add(CreateToolButton("OpenHelpForm", "Help.png", 40, "Справка"));
