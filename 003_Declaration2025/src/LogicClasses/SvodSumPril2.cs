@@ -297,7 +297,7 @@ namespace LogicClasses
                 else if (s.GroupDoh == "05")
                 {
                     // For this group, exempt income is not subtracted, and the rate is Proc set in
-                    // Step 1.
+                    // MakeList_Step1.
                     s.N160_SumNalIschislRF = Math.Round(Math.Max(0, s.N70_SumDohRubl - s.SumVych) * s.Proc, MidpointRounding.AwayFromZero);
                 }
                 else if (s.GroupDoh == "Unknown")

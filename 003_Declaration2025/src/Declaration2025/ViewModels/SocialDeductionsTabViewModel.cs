@@ -541,8 +541,8 @@ namespace Declaration2025.ViewModels
 
                 // The same 13% to 22% rule, applied to the over-limit pair. The message text
                 // writes "cредств" with a Latin c, so it differs from the ordinary-group message.
-                // Line 551 relies on that difference to highlight only the over-limit return
-                // field.
+                // ValidateAndHandle relies on that difference to highlight only the over-limit
+                // return field.
                 if (social.SimplifiedOver150ReturnSum <
                     Math.Round(0.13m * social.SimplifiedOver150DeductSum) ||
                     social.SimplifiedOver150ReturnSum >
