@@ -10,7 +10,7 @@ using static Declaration2025.Tests.TestApp;
 namespace Declaration2025.Tests;
 
 /// <summary>
-/// The dialogs of the income tabs (issues 7 and 8), opened by the tabs' own commands where the
+/// The dialogs of the income tabs, opened by the tabs' own commands where the
 /// tab opens them; values go in through the windows' controls where the window has one.
 /// </summary>
 public class IncomeDialogsTests

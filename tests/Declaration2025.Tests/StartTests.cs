@@ -10,7 +10,7 @@ using InputClasses;
 
 namespace Declaration2025.Tests;
 
-/// <summary>Issue 6: the start, the main window's tabs, "Create new", the conditions and the first validations.</summary>
+/// <summary>The start, the main window's tabs, "Create new", the conditions and the first validations.</summary>
 public class StartTests
 {
     private static T Owned<T>(Window owner) where T : Window

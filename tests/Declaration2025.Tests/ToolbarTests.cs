@@ -13,7 +13,7 @@ using InputClasses;
 
 namespace Declaration2025.Tests;
 
-/// <summary>Issue 12: the toolbar's save and open of the .de5 file and the start of the viewer/printer.</summary>
+/// <summary>The toolbar's save and open of the .de5 file and the start of the viewer/printer.</summary>
 public class ToolbarTests
 {
     /// <summary>

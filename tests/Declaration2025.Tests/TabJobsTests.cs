@@ -16,10 +16,10 @@ using static Declaration2025.Tests.TestApp;
 namespace Declaration2025.Tests;
 
 /// <summary>
-/// Issues 7, 8, 10 and 11: the jobs of the income, foreign income, conditions, declarant, business,
-/// refund and certificate tabs through their view models and the dialogs their commands open.
+/// The jobs of the income, foreign income, conditions, declarant, business, refund and certificate
+/// tabs through their view models and the dialogs their commands open.
 /// </summary>
-public class Tabs1Tests
+public class TabJobsTests
 {
     /// <summary>Answers the validation window: "Исправить" (fix) or "Пропустить" (skip).</summary>
     private static string Answer(Window owner, bool fix)
