@@ -398,6 +398,12 @@ public class TabJobsTests
         (name, values) = ExportSprav(xml);
         Assert.StartsWith("UT_SPRVZNSTRZHIZN_7701_7701_", name);
         Assert.Superset(new HashSet<string> { "Д-77", "СИДОРОВ", "ПЁТР", "10.03.2025" }, values);
+
+        xml.SelectedType = 2; // another type and back: the beneficiaries are gone
+        xml.SelectedType = 7;
+        Assert.Empty(xml.BeneItems);
+        Run(xml.DeleteBeneCommand);
+        Assert.Empty(xml.BeneItems);
     }
 
     [AvaloniaFact]
@@ -411,29 +417,5 @@ public class TabJobsTests
         (xml.AgrName, xml.Sum1) = ("Д-77", 24000m);
         Run(xml.OkCommand);
         Assert.StartsWith("Необходимо ввести данные хотя бы по одному ФЛ", Answer(mw, fix: false));
-    }
-
-    [AvaloniaFact]
-    public void ChangingTheCertificateTypeDropsItsBeneficiaries()
-    {
-        var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
-        var xml = vm.XmlTabModel;
-        xml.SelectedType = 7;
-        Run(xml.AddBeneCommand);
-        var bene = mw.OwnedWindows.Last(w => w.IsVisible);
-        var beneVm = (AddEditBeneViewModel)bene.DataContext!;
-        (beneVm.BeneSurName, beneVm.BeneName, beneVm.BeneINN) = ("СИДОРОВ", "ПЁТР", "500100732259");
-        Run(beneVm.AddPaymentCommand);
-        var payment = Dialog<AddEditPaymentViewModel>(bene);
-        (payment.PaymentSum, payment.PaymentDate) = (24000m, new DateTime(2025, 3, 10));
-        Run(payment.AddItemCommand);
-        Run(beneVm.AddItemCommand);
-        Assert.Single(xml.BeneItems);
-
-        xml.SelectedType = 2;
-        xml.SelectedType = 7;
-        Assert.Empty(xml.BeneItems);
-        Run(xml.DeleteBeneCommand);
-        Assert.Empty(xml.BeneItems);
     }
 }
