@@ -21,16 +21,6 @@ internal static partial class Pdf417
     public const int InformationPdf417MaxCount = 4;
     
     /// <summary>
-    /// Cached prefixes built from a fixed page, one for each barcode position 1 to 4. They are
-    /// filled on first use and then reused.
-    /// </summary>
-    private static string? _surrogatePdf417Prefix1;
-    private static string? _surrogatePdf417Prefix2;
-    private static string? _surrogatePdf417Prefix3;
-    private static string? _surrogatePdf417Prefix4;
-    private static Page? _surrogatePage;
-    
-    /// <summary>
     /// Clamps the ratio to the range 1..4. For example, 0 becomes 1 and 7 becomes 4.
     /// </summary>
     public static int NormalizeModuleAspectRatio(int moduleAspectRatio)
@@ -179,39 +169,6 @@ internal static partial class Pdf417
         }
         
         return pdf417Text.ToString();
-    }
-    
-    /// <summary>
-    /// Returns the prefix for barcode position i, built from a fixed page with i used as both the
-    /// index and the count. It can stand in for the real prefix while the real barcode count n is
-    /// not yet known. Values outside 1..4 throw.
-    /// </summary>
-    private static string Pdf417PrefixSurrogate(
-        int i)
-    {
-        Page page() => _surrogatePage ??= new Page(
-            0,
-            "00000000",
-            "0a0b0c0d0e0f" + "1a1b1c1d1e1f" + "2b2b2c2d",
-            new Document("", "", "0000000", "0.00000_00", true, 0));
-        
-        return i switch
-        {
-            1 =>
-                _surrogatePdf417Prefix1 ??=
-                    Pdf417Prefix(page(), i, i),
-            2 =>
-                _surrogatePdf417Prefix2 ??=
-                    Pdf417Prefix(page(), i, i),
-            3 =>
-                _surrogatePdf417Prefix3 ??=
-                    Pdf417Prefix(page(), i, i),
-            4 =>
-                _surrogatePdf417Prefix4 ??=
-                    Pdf417Prefix(page(), i, i),
-            _ =>
-                throw new ArgumentOutOfRangeException(nameof(i)),
-        };
     }
     
     /// <summary>
