@@ -64,7 +64,8 @@ public class ToolbarTests
     public void SavedDeclarationOpensBackIntoTheTabs()
     {
         var (mw, vm, _, _) = TestApp.StartMain(TypeDeclEnum.Simple);
-        vm.LoadDeclaration(ModelTests.Resident(), true);
+        var saved = ModelTests.Resident();
+        vm.LoadDeclaration(saved, true);
         vm.PersonInfoTabViewModel.DeclarantSurName = "Петров";
         string path = TempDir() + "decl.de5";
 
@@ -74,6 +75,7 @@ public class ToolbarTests
 
         vm.ChangeDeclType(TypeDeclEnum.NeRez, false); // "Create new" of another type empties the tabs
         Assert.Empty(vm.IncomeTabViewModel.SourseInfoList);
+        Assert.Equal("Петров", saved.PersonInfo.SurName); // the empty declaration is not written into the one before it
         vm.DeserializeFileAndLoadAsync(path);
         Dispatcher.UIThread.RunJobs();
 

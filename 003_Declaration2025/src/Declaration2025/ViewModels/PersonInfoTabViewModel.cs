@@ -402,12 +402,12 @@ public class PersonInfoTabViewModel : ReactiveObject
     #region Загрузка модели в окно
 
     /// <summary>
-    /// Each setter below writes through to the declaration held before this call. _declaration is
-    /// switched to the passed object only on the last line, so these writes go to the previous
-    /// object.
+    /// _declaration is switched to the passed object first, so each setter below writes through to
+    /// it and the previous declaration is left as it was.
     /// </summary>
     public void LoadToView(InputClasses.DeclarationClass declaration)
     {
+        _declaration = declaration;
         DeclarantINN = declaration.PersonInfo.INN;
         DeclarantERN = declaration.PersonInfo.ERN;
         DeclarantSurName = declaration.PersonInfo.SurName;
@@ -424,7 +424,6 @@ public class PersonInfoTabViewModel : ReactiveObject
         // This goes through the clamping setter, so a stored birth date outside the allowed range
         // is loaded as the nearest bound.
         DateOfBirth = declaration.PersonInfo.BirthDate;
-        _declaration = declaration;
     }
 
     #endregion
